@@ -42,7 +42,7 @@ namespace WELBEDOR
         /// <param name="component">登録する GameComponent</param>
         /// <param name="updateOrder">コンポーネントの更新順</param>
         /// <param name="drawOrder">DrawableGameComponentの場合は描画順</param>
-        public static void Add(Game game, GameComponent component, UpdateOrder updateOrder, DrawOrder? drawOrder)
+        public static void Add(Game game, GameComponent component, UpdateOrder updateOrder, DrawOrder? drawOrder = null)
         {
             // コンポーネントの更新順を設定
             component.UpdateOrder = (int)updateOrder;

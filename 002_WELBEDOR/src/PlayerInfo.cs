@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Net;
-using WELBEDOR.VersusGame;
-using WELBEDOR.VersusGame.CardBox;
 
 namespace WELBEDOR
 {

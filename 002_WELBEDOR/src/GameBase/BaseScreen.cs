@@ -19,7 +19,8 @@ namespace WELBEDOR.GameBase
 		public enum State
 		{
 			TransitionOn,
-			Active
+			Active,
+			Hidden
 		}
 
 		ScreenManager screenManager;

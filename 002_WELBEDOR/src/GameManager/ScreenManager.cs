@@ -3,7 +3,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
-using BaseLibrary2D.Input;
 using Microsoft.Xna.Framework.Audio;
 using WELBEDOR.GameBase;
 using Microsoft.Xna.Framework.Content;
@@ -344,7 +343,7 @@ namespace WELBEDOR.GameManager
             foreach (BaseScreen screen in screens)
             {
                 // 画面が隠れてる状態では描画処理を行わない
-                if (screen.ScreenState == ScreenState.Hide) continue;
+                if (screen.ScreenState == BaseScreen.State.Hidden) continue;
 
                 // 各画面の描画処理実行
                 screen.Draw(gameTime);

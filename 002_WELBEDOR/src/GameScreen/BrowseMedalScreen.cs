@@ -11,7 +11,7 @@ using WELBEDOR.GameBase;
 using WELBEDOR.GameManager;
 using WELBEDOR.GameUtility;
 using SkinningModel;
-using StandardModel;
+using StandardModelLibrary;
 
 namespace WELBEDOR.GameScreen
 {

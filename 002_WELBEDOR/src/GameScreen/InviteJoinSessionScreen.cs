@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using WELBEDOR.GameBase;
 using WELBEDOR.GameManager;
 using WELBEDOR.GameUtility;
-using WELBEDOR.Extension;
 
 namespace WELBEDOR.GameScreen
 {

@@ -849,7 +849,7 @@ namespace WELBEDOR.GameScreen
             // later frame.
             if (!ScreenManager.IsFading)
             {
-                if (ScreenState == BaseScreen.State.Active)
+                if (ScreenState == BaseScreen.State.TransitionOn)
                 {
                     if (isDecide)
                     {

@@ -654,7 +654,7 @@ namespace WELBEDOR.GameScreen
 
                 // When the fade-out has hidden the screen, control returns to the online lobby
                 // with the menu music.
-                if (ScreenState == State.Hidden && !ScreenManager.IsFading)
+                if (ScreenState == State.TransitionOn && !ScreenManager.IsFading)
                 {
                     GameSound.PlayBgm(GameSound.Bgm.Menu);
 

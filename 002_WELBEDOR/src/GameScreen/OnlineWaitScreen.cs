@@ -639,7 +639,7 @@ namespace WELBEDOR.GameScreen
 				isCancel = false;
 
 				//オンラインセッション画面へ遷移
-				ScreenManager.SetNextScreens(new BackGroundScreenA(),new FallingScreen(), new OnlineSessionScreen());
+				TransitionScreen.SetNextScreens(ScreenManager, new BackGroundScreenA(),new FallingScreen(), new OnlineSessionScreen());
 
 			}
 		}
@@ -698,7 +698,7 @@ namespace WELBEDOR.GameScreen
 			{
 				// The local gamer's index in AllGamers picks the frame that the arrow points at.
 				// The loop stops at the first match.
-				if (NetworkHelper.NetworkSession.AllGamers[i].Equals(NetworkHelper.NetworkSession.LocalGamers[(int)GameInput.GamePlayerIndex]))
+				if (NetworkHelper.NetworkSession.AllGamers[i].Equals(NetworkHelper.NetworkSession.LocalGamers[0]))
 				{
 					Vector2 playesFramePos;
 					if (GameRule.PlayerMax == 2)
@@ -760,7 +760,7 @@ namespace WELBEDOR.GameScreen
 						GameRule.PlayerNumber = NetworkHelper.NetworkSession.AllGamers.Count;
 
 						//メインのシーンへ移行
-						ScreenManager.SetNextScreens(new OnlineMainScreen());
+						TransitionScreen.SetNextScreens(ScreenManager, new OnlineMainScreen());
 					}
 				}
 				else if (isCancel == true)
@@ -772,7 +772,7 @@ namespace WELBEDOR.GameScreen
 						LeaveSession();
 
 						//オンラインセッション画面へ遷移
-						ScreenManager.SetNextScreens(new BackGroundScreenA(), new FallingScreen(), new OnlineSessionScreen());
+						TransitionScreen.SetNextScreens(ScreenManager, new BackGroundScreenA(), new FallingScreen(), new OnlineSessionScreen());
 					}
 				}
 
@@ -805,7 +805,7 @@ namespace WELBEDOR.GameScreen
 				if (ScreenManager.IsFading == false)
 				{
 					//オンラインセッション画面へ遷移
-					ScreenManager.SetNextScreens(new BackGroundScreenA(), new FallingScreen(), new OnlineSessionScreen());
+					TransitionScreen.SetNextScreens(ScreenManager, new BackGroundScreenA(), new FallingScreen(), new OnlineSessionScreen());
 				}
 			}
 		}

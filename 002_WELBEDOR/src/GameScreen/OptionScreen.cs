@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using WELBEDOR.GameBase;
 using WELBEDOR.GameManager;
 using WELBEDOR.GameUtility;
-using WELBEDOR.ObjectModel;
-using WELBEDOR.Extension;
 using GameInput = WELBEDOR.GameUtility.GameInput;
 
 namespace WELBEDOR.GameScreen

@@ -8,7 +8,6 @@ using Microsoft.Xna.Framework.Storage;
 using WELBEDOR;
 using WELBEDOR.GameUtility;
 using WELBEDOR.GameManager;
-using WELBEDOR.GameArea;
 using WELBEDOR.GameScreen;
 
 namespace WELBEDOR.GameScreen

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
-using WELBEDOR.Controller;
 using WELBEDOR.GameBase;
 using WELBEDOR.GameUtility;
 

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using WELBEDOR.GameEffect;
 using WELBEDOR.GameManager;
 using WELBEDOR.GameUtility;
 using WELBEDOR.GameBase;

@@ -47,10 +47,10 @@ namespace WELBEDOR.GameScreen
 
             // プレイヤーのモデルを読み込む
             trainingGameSystem.LoadPlayerModel( 0, content, Profile.Rank, Profile.IsLoserDog );
-			// The opponent in slot 1 is one rank above the player in slot 0. Black stays Black, so
-			// every rank other than Black must have a valid next value.
+			// The opponent in slot 1 is one rank above the player in slot 0. Black stays Black, and
+			// God, the last rank with hand textures, stays God.
 			int rank = ( int ) Profile.Rank;
-			if ( rank == ( int ) GameRule.Rank.Black )
+			if ( rank == ( int ) GameRule.Rank.Black || rank == ( int ) GameRule.Rank.God )
 			{
 				rank = ( int ) GameRule.Rank.Black;
 			}

@@ -305,7 +305,7 @@ namespace WELBEDOR.GameScreen
             {
                 // If the old rank is one below Master, this rank-up reaches Master, so the Master
                 // version of the animation is chosen.
-                if ((byte)Profile.Rank + 1 == (byte)Rank.Master)
+                if ((byte)Profile.Rank + 1 == (byte)GameRule.Rank.Master)
                 {
                     rankUpSprite.Initialize(RankUpSpriteAnimation.RankUpType.Master);
                 }

@@ -199,6 +199,10 @@ namespace WELBEDOR.GameUtility
                 halfPosition[i] = Vector2.Zero;
             }
 
+            // Runs before the say and bar positions are set for Japanese, because it resets
+            // every position to defaultPosition.
+            InitializeData();
+
             //文章と吹き出しだけレイアウトが異なるので処理を書き換える
             if (LocalizeManager.GetTwoLetterISOLanguageName() == "ja")
             {
@@ -234,10 +238,6 @@ namespace WELBEDOR.GameUtility
             {
                 animationState[i] = AnimationState.Big;
             }
-
-            // This runs before the say and bar positions are set for Japanese, because it resets
-            // every position to defaultPosition.
-            InitializeData();
 
             for (int i = 0; i < halfPosition.Length; i++)
             {

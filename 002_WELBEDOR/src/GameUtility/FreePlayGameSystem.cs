@@ -12,7 +12,7 @@ using WELBEDOR.GameBase;
 using WELBEDOR.GameScreen;
 
 using WELBEDOR.GameManager;
-using StandardModel;
+using StandardModelLibrary;
 using SkinningModel;
 
 #endregion

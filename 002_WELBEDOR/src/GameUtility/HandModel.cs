@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using WELBEDOR.GameManager;
 using SkinningModel;
-using StandardModel;
+using StandardModelLibrary;
 
 namespace WELBEDOR.GameUtility
 {
@@ -21,6 +21,44 @@ namespace WELBEDOR.GameUtility
 		
 		private HandModelTexture	texture;			//! 表示するﾃｸｽﾁｬ
 
+
+		/// <summary>
+		/// アメニティで選ぶ手の動き（保存値は PlayerStatus.HandMotionType と同じ番号）
+		/// </summary>
+		public enum HandMotion
+		{
+			Good = (int)PlayerStatus.HandMotionType.Normal,
+			TwoHandNormal = (int)PlayerStatus.HandMotionType.FightingType,
+			LeftHandNormal = (int)PlayerStatus.HandMotionType.Hustle,
+			TwoHandFlick = (int)PlayerStatus.HandMotionType.Discretion,
+			TwoHandKuusyou = (int)PlayerStatus.HandMotionType.Footwork,
+			LeftHandKuusyou = (int)PlayerStatus.HandMotionType.Roll,
+			LeftHandFlick = (int)PlayerStatus.HandMotionType.LeftPunch,
+			RightHandFlick = (int)PlayerStatus.HandMotionType.RightPunch,
+			RightHandKuusyou = (int)PlayerStatus.HandMotionType.Happy,
+			LeftHandTwoHandNormal = (int)PlayerStatus.HandMotionType.Drive,
+		}
+
+		/// <summary>
+		/// アメニティで選ぶ手の揺れ（保存値は PlayerStatus.ShakeMotionType と同じ番号）
+		/// </summary>
+		public enum ShakeMotion
+		{
+			Normal = (int)PlayerStatus.ShakeMotionType.Normal,
+			Shake = (int)PlayerStatus.ShakeMotionType.Intense,
+			Death = (int)PlayerStatus.ShakeMotionType.Cross,
+		}
+
+		/// <summary>
+		/// アメニティで選ぶ手のサイズ（保存値は PlayerStatus.HandSizeType と同じ番号）
+		/// </summary>
+		public enum HandSize
+		{
+			Normal = (int)PlayerStatus.HandSizeType.Normal,
+			Big = (int)PlayerStatus.HandSizeType.Small,
+			Mega = (int)PlayerStatus.HandSizeType.Mini,
+			Evmedor = (int)PlayerStatus.HandSizeType.Micro,
+		}
 
 		public HandModel()
 		{

@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using WELBEDOR.GameManager;
 
-using StandardModel;
+using StandardModelLibrary;
 
 namespace WELBEDOR.GameUtility
 {

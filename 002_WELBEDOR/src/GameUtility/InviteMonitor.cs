@@ -35,7 +35,7 @@ namespace WELBEDOR.GameUtility
                 if (NetworkHelper.IsExist)
                 {
                     // The current session is disposed before the join flow starts.
-                    NetworkHelper.NetworkSession.Dispose();
+                    NetworkHelper.DisposeSession();
                 }
 
                 //ゲームモードチェンジ

@@ -447,7 +447,7 @@ namespace WELBEDOR.GameUtility
                     }
                 }
 
-                isTempClearMedalType[(int)MedalType.PerfectWinning] = true;
+                isTempClearMedalType[(int)MedalType.Perfect] = true;
             }
         }
 
@@ -460,7 +460,7 @@ namespace WELBEDOR.GameUtility
             // AddTurn calls since the last Reset.
             if (trunCount <= shortTrun && fingerStatus[myNumber].IsLeftWin)
             {
-                isTempClearMedalType[(int)MedalType.QuickWinning] = true;
+                isTempClearMedalType[(int)MedalType.QuickWining] = true;
             }
         }
 
@@ -644,7 +644,7 @@ namespace WELBEDOR.GameUtility
 
             if (TrainingWinCount >= TopLevel)
             {
-                isTempClearMedalType[(int)MedalType.Top] = true;
+                isTempClearMedalType[(int)MedalType.TheTop] = true;
             }
 
             if (TrainingWinCount >= GodLevel)

@@ -11,9 +11,8 @@ using SkinningModel;
 using WELBEDOR.GameBase;
 using WELBEDOR.GameManager;
 using WELBEDOR.GameScreen;
-using WELBEDOR.GameSprite;
 using WELBEDOR.GameUtility;
-using StandardModel;
+using StandardModelLibrary;
 
 namespace WELBEDOR.GameUtility
 {

@@ -68,7 +68,7 @@ namespace WELBEDOR.GameUtility
 
         public void SendChangeNumberSelect(PacketWriter packetWriter)
         {
-            packetWriter.Write((byte)(PacketType.ChangeNumberSelection));
+            packetWriter.Write((byte)(PacketType.ChangeSelectNumber));
 
             NetworkHelper.SendData(packetWriter, SendDataOptions.Reliable);
         }
@@ -78,7 +78,7 @@ namespace WELBEDOR.GameUtility
         /// </summary>
         public void SendFingerStatus(Finger finger, PacketWriter packetWriter)
         {
-            packetWriter.Write((byte)(PacketType.SendFingerStatus));
+            packetWriter.Write((byte)(PacketType.FingerStatus));
             packetWriter.Write((byte)finger.Left);
             packetWriter.Write((byte)finger.Right);
             // Unlike the other packets, live finger status is sent without a delivery guarantee.
@@ -98,7 +98,7 @@ namespace WELBEDOR.GameUtility
 
         public void SendDecisionFingerStatus(Finger finger, PacketWriter packetWriter)
         {
-            packetWriter.Write((byte)(PacketType.DecisionFingerStatus));
+            packetWriter.Write((byte)(PacketType.JudgmentFignerStatus));
             packetWriter.Write((byte)finger.Left);
             packetWriter.Write((byte)finger.Right);
             NetworkHelper.SendData(packetWriter, SendDataOptions.Reliable);

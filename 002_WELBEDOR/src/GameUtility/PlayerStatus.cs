@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 
 using WELBEDOR.GameUtility;
-using WELBEDOR.GameUtility.JudgeUtility;
 using WELBEDOR.GameManager;
 #endregion
 

@@ -5,12 +5,9 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
-using WELBEDOR.Utility;
 using WELBEDOR.GameManager;
-using WELBEDOR.GameObject;
 using WELBEDOR.GameBase;
 using WELBEDOR.GameScreen;
-using WELBEDOR.GameUtility.FighterAnimationSystem;
 namespace WELBEDOR.GameUtility
 {
     class TrainingGameSystem : WELBEDOR.GameBase.GameSystem

@@ -1,7 +1,6 @@
 using System;
 using WELBEDOR.GameManager;
 using Microsoft.Xna.Framework.Content;
-using BaseLibrary2D.Sprite;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
