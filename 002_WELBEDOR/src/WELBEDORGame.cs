@@ -12,6 +12,7 @@ using Microsoft.Xna.Framework.Storage;
 using WELBEDOR.GameManager;
 using WELBEDOR.GameUtility;
 using WELBEDOR.GameScreen;
+using WELBEDOR.DebugUtility;
 
 namespace WELBEDOR
 {
@@ -114,6 +115,13 @@ namespace WELBEDOR
             // Add our services.
             //ストレージマネージャー
             Services.AddService(typeof(StorageManager), new StorageManager(this));
+
+            //デバッグマネージャー
+            ComponentHelper.Add(this, new DebugManager(this), ComponentHelper.UpdateOrder.Debug, ComponentHelper.DrawOrder.Debug);
+            //セーフエリア表示（Tabキーまたは右スティック押し込みで切り替え）
+            SafeAreaRenderer safeAreaRenderer = new SafeAreaRenderer(this);
+            safeAreaRenderer.Visible = false;
+            ComponentHelper.Add(this, safeAreaRenderer, ComponentHelper.UpdateOrder.DebugUI, ComponentHelper.DrawOrder.DebugUI);
 
             // Components added above are initialized by this call, so they must be registered
             // before it runs.

@@ -2,7 +2,8 @@
 // are missing, so it writes a blank placeholder .xnb for each asset that 002_WELBEDOR loads, into
 // 002_WELBEDOR/Content/, in the format that the stand-in's ContentReader reads
 // (stubs/Xna/Framework/Content/ContentReader.cs). Run: dotnet run --project stubs/ContentTool
-// To add an asset, add its name, as the game loads it, to the list of its kind in Main.
+// To add an asset, add its name, as the game loads it, to the list of its kind in Main. The XACT
+// audio files are written by Xact.cs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,19 +25,19 @@ static class Program
         }
         contentRoot = Path.Combine(root, "002_WELBEDOR", "Content");
 
-        foreach (string name in new[] { "ABXYbutton", "BG_SessionSearchPopup", "ChildIcon", "CreateFile", "CutLine",
+        foreach (string name in new[] { "ABXYbutton", "BG_SessionSearchPopup", "ChildIcon", "Confetti", "Confetti_Medal", "CreateFile", "CutLine",
             "CutLineAnimation", "DecideNumBack_C", "DecideNumBack_L", "DecideNumBack_R", "DecideNumberBottomImage",
             "DecideNumberTopImage", "DecisionNumberImage", "DisableModeImage_100", "DisableModeImage_online",
             "DisconnectMessage", "FightCall", "Fukidashi", "GameStartBackString", "GameStartBlackFrame",
             "GameStartBlackFrameLine", "GameStartBlackLeftFrame", "GameStartBlackRightDownFrame",
             "GameStartBlackRightUpFrame", "GameStartFrontString", "GetMedalNumber", "GetMedalString", "GetPointMessage",
-            "Icon_GamePlayer", "LeftOrderImage", "LoadError", "LoadPopup", "Loser_info", "MedalIcon", "MedalIcon_back",
+            "Icon_GamePlayer", "LeftOrderImage", "LoadError", "LoadPopup", "Logo", "Loser_info", "MedalExplain", "MedalIcon", "MedalIcon_back",
             "MedalString", "Mode_Explain", "Mode_Image", "Mode_Select_1", "Mode_Select_2", "Mode_Title",
-            "NumberSelectorImage", "NumselCursor", "ParentIcon", "ParentNamePlate", "ParentNameString", "PauseImage",
+            "NumberSelectorImage", "NumselCursor", "OrderTextImage", "ParentIcon", "ParentNamePlate", "ParentNameString", "PauseImage",
             "PlayReference", "Player_pointer", "PointNumber", "PrivateSlotMessage", "ProfileBoxBackPlate",
             "ProfileBoxRankName", "ProfileBoxRankName_S", "ProfileBoxTextLayer", "RankUpBackGround", "RankUpString",
             "ResultMessageImage", "Result_Lose_Curtain", "Result_Win_Curtain", "SaveMessage", "SessionCreateMessageImage",
-            "SessionFrameImage", "SessionHandIcon", "SessionJoinFail", "SessionRoomIcon", "SessionRoomSelectFourImage",
+            "SessionFrameImage", "SessionHandIcon", "SessionJoin", "SessionJoinFail", "SessionRoomIcon", "SessionRoomSelectFourImage",
             "SessionRoomSelectTwoImage", "SessionSearchMissing", "SessionSelectLine", "SetAmenity", "SuccessImage",
             "ThinkFukidashi_C", "ThinkFukidashi_L", "ThinkFukidashi_R", "ThinkWaiting", "TimeNumberCount", "TitleImage",
             "TitleMessageImage", "TutorialMessage1", "TutorialMessage2", "TutorialMessage3", "TutorialMessage4",
@@ -77,6 +78,7 @@ static class Program
         Hand(@"GameModel\Hand\r_hand", 1);
         Room(@"GameModel\room_01");
         Room(@"GameModel\room_02");
+        Xact.Write(contentRoot);
     }
 
     static void Save(string assetName, Action<Xnb> writeAsset)

@@ -96,11 +96,17 @@ namespace Microsoft.Xna.Framework.Content
         }
 
         /// <summary>
-        /// Finds a type by its full name in the load context of the asset's type, then in this stand-in's,
-        /// so that a game loaded in its own AssemblyLoadContext gets the readers of its own libraries.
+        /// Finds a type by its full name: in the core library or this stand-in, else in the load context of
+        /// the asset's type, then in this stand-in's, so that a game loaded in its own AssemblyLoadContext
+        /// gets the readers of its own libraries.
         /// </summary>
         Type FindType(string fullName)
         {
+            Type found = Type.GetType(fullName);
+            if (found != null)
+            {
+                return found;
+            }
             foreach (Assembly stand in new[] { assetType.Assembly, typeof(ContentManager).Assembly })
             {
                 foreach (Assembly assembly in AssemblyLoadContext.GetLoadContext(stand).Assemblies)
