@@ -101,9 +101,11 @@ namespace WELBEDOR.GameScreen {
                 case MenuScene.Title:
                     // TitleScreen exits itself once the load has set the game mode: Online when a
                     // profile was read, Tutorial when there was none. Outside the trial, a player
-                    // with no profile is told that a save file will be made.
+                    // with no profile is told that a save file will be made, unless they chose to
+                    // play without saving.
                     if (IsRemoved(menuScreen)) {
-                        if (GameRule.CurrentGameMode == GameRule.GameMode.Tutorial && !Guide.IsTrialMode) {
+                        if (GameRule.CurrentGameMode == GameRule.GameMode.Tutorial && !Guide.IsTrialMode
+                            && !((TitleScreen)menuScreen).IsNotLoadGameStart) {
                             AddCreateFileScreen();
                         } else {
                             AddModeSelectScreen();

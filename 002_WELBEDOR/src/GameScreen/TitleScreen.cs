@@ -88,6 +88,14 @@ namespace WELBEDOR.GameScreen
         private LoadPopupScreen loadPopupScreen;
 
         /// <summary>
+        /// 保存せずに開始したか
+        /// </summary>
+        public bool IsNotLoadGameStart
+        {
+            get { return isNotLoadGameStart; }
+        }
+
+        /// <summary>
         /// コンテンツを読み込む
         /// </summary>
         public override void LoadContent()
