@@ -139,8 +139,10 @@ namespace WELBEDOR.Tests
                 game.Type("answer " + answer);
                 if (answer == 0)
                 {
-                    // no save file will be made, so no notice of one: straight to mode select
-                    game.WaitFor<ModeSelectScreen>();
+                    // no save file will be made: the notice that nothing is saved, then mode select
+                    game.WaitFor<LoadErrorScreen>();
+                    Assert.Null(game.Find<CreateFileScreen>());
+                    game.PressUntil("A", () => game.Find<ModeSelectScreen>() != null, "mode select");
                     Assert.Equal(GameRule.GameMode.Tutorial, GameRule.CurrentGameMode);
                 }
                 else

@@ -31,7 +31,7 @@ namespace WELBEDOR.GameScreen {
             Boot,
             /// <summary> タイトル画面 </summary>
             Title,
-            /// <summary> セーブファイル作成の通知 </summary>
+            /// <summary> セーブファイル作成・保存なしの通知 </summary>
             CreateFile,
             /// <summary> モード選択画面 </summary>
             ModeSelect
@@ -55,6 +55,11 @@ namespace WELBEDOR.GameScreen {
         /// セーブファイル作成の通知画面
         /// </summary>
         private CreateFileScreen createFileScreen;
+
+        /// <summary>
+        /// 保存せずに遊ぶときの通知画面
+        /// </summary>
+        private LoadErrorScreen loadErrorScreen;
 
         /// <summary>
         /// 通知画面を閉じるフェードアウトを始めたか
@@ -101,12 +106,16 @@ namespace WELBEDOR.GameScreen {
                 case MenuScene.Title:
                     // TitleScreen exits itself once the load has set the game mode: Online when a
                     // profile was read, Tutorial when there was none. Outside the trial, a player
-                    // with no profile is told that a save file will be made, unless they chose to
-                    // play without saving.
+                    // with no profile is told that a save file will be made, or, having chosen to
+                    // play without saving, that nothing will be saved.
                     if (IsRemoved(menuScreen)) {
                         if (GameRule.CurrentGameMode == GameRule.GameMode.Tutorial && !Guide.IsTrialMode
-                            && !((TitleScreen)menuScreen).IsNotLoadGameStart) {
-                            AddCreateFileScreen();
+                            && ((TitleScreen)menuScreen).IsNotLoadGameStart) {
+                            loadErrorScreen = new LoadErrorScreen();
+                            AddNoticeScreen(loadErrorScreen);
+                        } else if (GameRule.CurrentGameMode == GameRule.GameMode.Tutorial && !Guide.IsTrialMode) {
+                            createFileScreen = new CreateFileScreen();
+                            AddNoticeScreen(createFileScreen);
                         } else {
                             AddModeSelectScreen();
                         }
@@ -114,15 +123,16 @@ namespace WELBEDOR.GameScreen {
                     break;
 
                 case MenuScene.CreateFile:
-                    if (createFileScreen.IsClose) {
+                    if ((createFileScreen != null && createFileScreen.IsClose) || (loadErrorScreen != null && loadErrorScreen.IsClose)) {
                         if (!isFadeOut) {
                             GameSound.PlaySe(GameSound.Se.Decision);
                             ScreenManager.StartFadeScreen(FadeScreenType.Out, TransitionScreen.DefaultFadeTime);
                             isFadeOut = true;
                         } else if (!ScreenManager.IsFading) {
                             // 通知を閉じてモード選択へ
-                            ScreenManager.RemoveScreen(createFileScreen);
+                            ScreenManager.RemoveScreen(createFileScreen != null ? (BaseScreen)createFileScreen : loadErrorScreen);
                             createFileScreen = null;
+                            loadErrorScreen = null;
                             AddModeSelectScreen();
                         }
                     }
@@ -156,11 +166,10 @@ namespace WELBEDOR.GameScreen {
         }
 
         /// <summary>
-        /// セーブファイル作成の通知画面を追加
+        /// 通知画面（セーブファイル作成・保存なし）を追加
         /// </summary>
-        private void AddCreateFileScreen() {
-            createFileScreen = new CreateFileScreen();
-            ScreenManager.AddScreen(createFileScreen);
+        private void AddNoticeScreen(BaseScreen noticeScreen) {
+            ScreenManager.AddScreen(noticeScreen);
             // The title left the screen faded out to black, so it is faded back in for the
             // notice.
             ScreenManager.StartFadeScreen(FadeScreenType.In, TransitionScreen.DefaultFadeTime);
