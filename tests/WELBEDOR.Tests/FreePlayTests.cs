@@ -193,5 +193,64 @@ namespace WELBEDOR.Tests
                 Assert.Equal(speed, Field<CallSpeed>(play.System, "callSpeed"));
             }
         }
+
+        [Theory]
+        [InlineData(2, 5, -1, 7, GameRule.Rank.White)]        // 4 - 2, one short of the first threshold (8)
+        [InlineData(3, 7, -1, 8, GameRule.Rank.Gray)]         // reaching it exactly
+        [InlineData(1, 30, 1, 37, GameRule.Rank.Orange)]      // 3 and a medal's 4 pass 8, 16 and 32 at once
+        [InlineData(4, 10, 1, 7, GameRule.Rank.White)]        // last place: -3, no medal bonus
+        [InlineData(4, 2, -1, 0, GameRule.Rank.White)]        // never below zero
+        public void ResultPointsFollowTheOrderAndRankUpAtTheThresholds(int order, int points, int medal, int total, GameRule.Rank rank)
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                game.ToModeSelect();
+                GameRule.PlayerNumber = 4;
+                GameRule.PlayerOrder = order;
+                GameRule.Result = order == 1 ? GameRule.ResultState.Win : GameRule.ResultState.Lose;
+                Profile.TotalPoint = points;
+                MedalSpriteAnimation.IsClearMedalType = Enumerable.Range(0, 15).Select(i => i == medal).ToArray();
+
+                NormalResultScreen result = new NormalResultScreen();
+                game.Screens.AddScreen(result);
+
+                Assert.Equal(total, Profile.TotalPoint);
+                Assert.Equal(rank, Profile.Rank);
+                Assert.Equal(rank != GameRule.Rank.White, Field<bool>(result, "isRankUp"));
+                Assert.Equal(order < 4 ? 1 : 0, Profile.TotalWinCount);
+            }
+        }
+
+        [Fact]
+        public void StartPausesThePlayResumeGoesOnAndAConfirmedQuitReturnsToModeSelect()
+        {
+            using (FreePlay play = new FreePlay(cpusUp: false))
+            {
+                play.Game.Until(() => play.System.Scene == Scene.NumberSelect, "number select");
+                play.Game.Type("Start");
+                Assert.NotNull(play.Game.Find<PauseScreen>());
+                int frame = Field<int>(play.System, "sceneTimer");
+                play.Game.Frames(120);
+                Assert.Equal(frame, Field<int>(play.System, "sceneTimer"));
+
+                // resume (the first item)
+                play.Game.PressUntil("A", () => play.Game.Find<PauseScreen>() == null, "resumed");
+                play.Game.Frames(2);
+                Assert.True(Field<int>(play.System, "sceneTimer") > frame);
+
+                // back to mode select: down, decide, then Yes (left) on the confirmation
+                play.Game.Type("Start");
+                PauseScreen pause = play.Game.Find<PauseScreen>();
+                play.Game.Until(() => Field<bool>(pause, "isShowSelect"), "pause menu");
+                play.Game.Type("Down");
+                play.Game.Type("A");
+                play.Game.Until(() => Field<bool>(pause, "isShowCheck"), "confirmation");
+                play.Game.Type("Left");
+                play.Game.Type("A");
+                play.Game.WaitFor<ModeSelectScreen>();
+                Assert.Null(play.Game.Find<FreePlayMainScreen>());
+                Assert.NotNull(play.Game.Find<BackGroundScreenB>());
+            }
+        }
     }
 }
