@@ -193,9 +193,9 @@ namespace WELBEDOR.GameUtility
 		{
 			if( isActive )
 			{
-				// Icons only advance while the sprite is Idle. RegistAnimation sets FadeIn, so
-				// nothing moves until the state is back to Idle.
-				if( winMarkSprite.AlphaState == AlphaState.Idle )
+				// Icons advance while the sprite fades in: RegistAnimation sets FadeIn, and
+				// ShowIcon sets Idle once the last icon is shown.
+				if( winMarkSprite.AlphaState == AlphaState.FadeIn )
 				{
 					ShowIcon( gameTime );
 				}

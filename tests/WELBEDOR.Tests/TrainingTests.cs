@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Linq;
+using WELBEDOR.GameBase;
+using WELBEDOR.GameScreen;
+using WELBEDOR.GameUtility;
+using Xunit;
+
+namespace WELBEDOR.Tests
+{
+    /// <summary>Training with the trial lifted by the test: challengers, the end of a run, the result screen, the CPU.</summary>
+    public class TrainingTests
+    {
+        /// <summary>From the title (a first start: no file, the notice) through mode select into Training.</summary>
+        static void StartTraining(GameDriver game)
+        {
+            if (game.Find<ModeSelectScreen>() == null)
+            {
+                game.WaitFor<TitleScreen>();
+                game.PressUntil("Start", () => game.Find<CreateFileScreen>() != null, "save file notice");
+                game.PressUntil("A", () => game.Find<ModeSelectScreen>() != null, "mode select");
+            }
+            game.Frames(30);
+            foreach (string line in "Left Left Left Left Left Right Right Right A".Split(' ')) game.Type(line, 40);
+            game.WaitFor<TrainingMainScreen>();
+        }
+
+        /// <summary>
+        /// Wins a challenger: both thumbs down and a call of 0 on each of the player's turns, which the
+        /// easy CPU meets by raising none. Starts again from mode select if the CPU wins first.
+        /// </summary>
+        static void WinOneChallenger(GameDriver game)
+        {
+            for (int run = 0; run < 3; run++)
+            {
+                StartTraining(game);
+                game.Type("lt 1", 0);
+                game.Type("rt 1", 0);
+                for (int frame = 0; frame < 6000 && game.Find<TrainingMainScreen>() != null; frame++)
+                {
+                    if (GameRule.TrainingWinCount == 1) return;
+                    game.Type(frame % 20 == 0 ? "A" : "wait 0", 1);
+                }
+                game.PressUntil("A", () => game.Find<ModeSelectScreen>() != null, "mode select after a lost run");
+            }
+            Assert.Fail("no challenger won in three runs");
+        }
+
+        /// <summary>Thumbs up and the selector left at 0: the player's calls all fail, and the CPU wins in the end.</summary>
+        static TrainingResultScreen Lose(GameDriver game)
+        {
+            game.Type("lt 0", 0);
+            game.Type("rt 0", 0);
+            return game.WaitFor<TrainingResultScreen>(20000);
+        }
+
+        [Fact]
+        public void RunPastOneChallengerToALossShowsTheResultAndSavesThePoints()
+        {
+            using (GameDriver game = new GameDriver(trialLifted: true))
+            {
+                WinOneChallenger(game);
+                Lose(game);
+                Assert.Equal(1, GameRule.TrainingWinCount);
+                Assert.Equal(GameRule.ResultState.Lose, GameRule.Result);
+
+                game.PressUntil("A", () => game.Find<SaveFilePopup>() != null, "save popup", 200);
+                game.WaitFor<ModeSelectScreen>();
+
+                int bonus = Enumerable.Range(0, Profile.maxMedalNumber).Where(i => MedalSpriteAnimation.IsClearMedalType[i]).Sum(i => Profile.MedalBonus[i]);
+                Assert.True(MedalSpriteAnimation.IsClearMedalType[(int)MedalType.FirstSuccess]);
+                Assert.Equal(1 + bonus, Profile.TotalPoint);
+                Assert.Equal(1, Profile.TotalWinCount);
+                Assert.Equal(1, Profile.ConsecutiveWinCount);
+                byte[] save = File.ReadAllBytes(Directory.GetFiles(game.StorageFolder, "save.data", SearchOption.AllDirectories).Single());
+                Assert.Equal(Profile.TotalPoint, BitConverter.ToInt32(save, 2));
+            }
+        }
+    }
+}
