@@ -304,7 +304,7 @@ namespace WELBEDOR.GameBase
 
         protected int parentNumber;
 
-        protected bool IsGameStart { get; set; }
+        protected bool IsGameStart { get { return GameRule.IsGameStart; } set { GameRule.IsGameStart = value; } }
 
         protected bool IsPlayerMove { get; set; }
 
@@ -593,6 +593,8 @@ namespace WELBEDOR.GameBase
 
         public virtual void UnloadContent()
         {
+            IsGameStart = false;
+
             if (numberSelector != null)
             {
                 numberSelector.Dispose();

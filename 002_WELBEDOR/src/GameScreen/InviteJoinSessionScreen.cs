@@ -145,6 +145,7 @@ namespace WELBEDOR.GameScreen
                 // this block even while the join is still pending.
                 isBeginJoinSession = true;
                 NetworkHelper.BeginInvitedJoinSession();
+                ScreenManager.AddScreen(sessionJoinPopup);
             }
             //招待参加開始中かつ、参加中
             if ((isBeginJoinSession == true) && (isJoinSession == false))

@@ -362,6 +362,12 @@ namespace WELBEDOR.GameScreen
 			NetworkHelper.NetworkSession.SessionEnded += new EventHandler<NetworkSessionEndedEventArgs>(SessionEndEventHandler);
 			NetworkHelper.NetworkSession.GameStarted += new EventHandler<GameStartedEventArgs>(GameStartEventHandler);
 
+			// 参加前に加わっていたゲーマーにも同じ処理をする
+			foreach (NetworkGamer joined in NetworkHelper.NetworkSession.AllGamers)
+			{
+				GamerJoinedEventHandler(this, new GamerJoinedEventArgs(joined));
+			}
+
 		}
 
 		//指定したセッションの最大人数・privateSlot・プロパティー検索を選び、セッション作成を呼び出す

@@ -38,7 +38,6 @@ namespace WELBEDOR.GameScreen
 
     public override void UnloadContent()
     {
-      // The callers also remove this popup when it was never added, so content may be null here.
       if ( content != null )
       {
         content.Unload();

@@ -156,6 +156,8 @@ namespace Microsoft.Xna.Framework
                 component.Dispose();
             }
             if (contentLoaded) UnloadContent();
+            // A game that ends leaves its network sessions, as quitting does on the console.
+            Net.NetworkSession.DisposeAll();
         }
     }
 }

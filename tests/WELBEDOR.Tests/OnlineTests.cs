@@ -1,0 +1,182 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using WELBEDOR.GameManager;
+using WELBEDOR.GameScreen;
+using WELBEDOR.GameUtility;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace WELBEDOR.Tests
+{
+    /// <summary>
+    /// The second game of an online test. It runs in its own load context, with its own copy of the game and
+    /// the stand-in (and so its own Profile, GameRule, Guide and input); the first game talks to it only
+    /// through this plain delegate, and the two meet over the loopback sessions as two consoles would.
+    /// </summary>
+    public static class OnlinePeer
+    {
+        public static Func<string, string> Start(string gamertag)
+        {
+            GameDriver game = new GameDriver(trialLifted: true);
+            Environment.SetEnvironmentVariable("WELBEDOR_GAMERTAG", gamertag);
+            return line =>
+            {
+                string[] words = line.Split(new[] { ' ' }, 2);
+                switch (words[0])
+                {
+                    case "frames": game.Frames(int.Parse(words[1])); return null;
+                    case "type": TypedInput.Execute(words[1]); return null;
+                    case "modeselect": OnlineTests.ToModeSelect(game); return null;
+                    case "screens": return string.Join(",", game.Screens.GetScreens().Select(s => s.GetType().Name));
+                    case "profile": return Profile.TotalGameCount + " " + Profile.TotalWinCount + " " + Profile.IsLoserDog;
+                    case "draw": return Microsoft.Xna.Framework.Graphics.DrawLog.Describe();
+                    case "dispose": game.Dispose(); return null;
+                }
+                throw new ArgumentException(line);
+            };
+        }
+    }
+
+    /// <summary>The second game's own copies of the game, its libraries, the stand-in and this bridge, from the test's folder.</summary>
+    sealed class GameContext : AssemblyLoadContext
+    {
+        public static readonly string[] Own = { "Microsoft.Xna.Framework", "StandardModelLibrary", "SkinningModel", "WELBEDOR", "WELBEDOR.Tests" };
+
+        public GameContext() : base("second game", true) { }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            return Own.Contains(name.Name) ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+        }
+    }
+
+    /// <summary>Online play between two games on this machine, through the game's own screens.</summary>
+    public class OnlineTests : IDisposable
+    {
+        readonly ITestOutputHelper output;
+        readonly GameContext context = new GameContext();
+        readonly GameDriver a;
+        readonly Func<string, string> b;
+
+        public OnlineTests(ITestOutputHelper output)
+        {
+            this.output = output;
+            Environment.SetEnvironmentVariable("WELBEDOR_NET_PORT", "47850");
+            Environment.SetEnvironmentVariable("WELBEDOR_GAMERTAG", "Alice");
+            a = new GameDriver(trialLifted: true);
+            ToModeSelect(a);
+
+            foreach (string name in GameContext.Own) context.LoadFromAssemblyName(new AssemblyName(name));
+            Type peer = context.Assemblies.Single(x => x.GetName().Name == "WELBEDOR.Tests").GetType(typeof(OnlinePeer).FullName);
+            b = (Func<string, string>)peer.GetMethod("Start").Invoke(null, new object[] { "Bob" });
+            b("modeselect");
+            TypedInput.Execute("A");
+            b("type A");
+            Until(() => a.Find<OnlineSessionScreen>() != null && BScreens.Contains("OnlineSessionScreen"), "the session lists");
+        }
+
+        public void Dispose()
+        {
+            b("dispose");
+            a.Dispose();
+            context.Unload();
+            Environment.SetEnvironmentVariable("WELBEDOR_NET_PORT", null);
+            Environment.SetEnvironmentVariable("WELBEDOR_GAMERTAG", null);
+        }
+
+        /// <summary>With a save file on the storage device, so that Start leads to mode select and not to the tutorial.</summary>
+        internal static void ToModeSelect(GameDriver game)
+        {
+            StorageManager storage = (StorageManager)game.Game.Services.GetService(typeof(StorageManager));
+            storage.Save(new StorageManager.StoreData());
+            Assert.True(storage.IsSaved());
+            game.ToModeSelect();
+        }
+
+        string BScreens { get { return b("screens"); } }
+
+        /// <summary>Steps both games a frame at a time until the condition holds.</summary>
+        void Until(Func<bool> condition, string what, int maxFrames = 3000)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition()) return;
+                a.Frames(1);
+                b("frames 1");
+                if (i % 8 == 0) Thread.Sleep(1);
+            }
+            Assert.Fail("never reached: " + what + " / A: " + string.Join(",", a.Screens.GetScreens().Select(s => s.GetType().Name)) + " / B: " + BScreens);
+        }
+
+        string AScreens { get { return string.Join(",", a.Screens.GetScreens().Select(s => s.GetType().Name)); } }
+
+        /// <summary>Presses a line on one game every few frames (both games running) until the condition holds.</summary>
+        void PressUntil(bool onA, string line, Func<bool> condition, string what)
+        {
+            for (int i = 0; i < 60 && !condition(); i++)
+            {
+                if (onA) TypedInput.Execute(line); else b("type " + line);
+                Frames(10);
+            }
+            Until(condition, what, 1);
+        }
+
+        void Frames(int count)
+        {
+            for (int i = 0; i < count; i++) { a.Frames(1); b("frames 1"); }
+        }
+
+        /// <summary>Alice makes a room for two; Bob searches again, finds it and joins; both stand in the lobby.</summary>
+        void ToLobby()
+        {
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            Until(() => !AScreens.Contains("SessionSearchPopup") && !BScreens.Contains("SessionSearchPopup"), "the first searches");
+            output.WriteLine("searched " + sw.ElapsedMilliseconds);
+            PressUntil(true, "Y", () => a.Find<OnlineWaitScreen>() != null, "Alice's room maker");
+            PressUntil(true, "A", () => NetworkHelper.IsExist, "Alice's room");
+            output.WriteLine("room " + sw.ElapsedMilliseconds);
+            PressUntil(false, "X", () => BScreens.Contains("SessionSearchPopup"), "Bob's search");
+            Until(() => !BScreens.Contains("SessionSearchPopup"), "Bob's search to end");
+            output.WriteLine("searched " + sw.ElapsedMilliseconds);
+            PressUntil(false, "A", () => NetworkHelper.NetworkSession.AllGamers.Count == 2, "Bob in Alice's room");
+            Until(() => BScreens.Contains("OnlineWaitScreen") && NetworkHelper.NetworkSession.IsEveryoneReady, "Bob in the lobby, everyone ready");
+            output.WriteLine("lobby " + sw.ElapsedMilliseconds);
+        }
+
+        /// <summary>Plays turns, each parent calling the most thumbs (no trigger is held, so every thumb is up), until the condition holds.</summary>
+        void PlayUntil(Func<bool> condition, string what)
+        {
+            for (int i = 0; i < 500 && !condition(); i++)
+            {
+                OnlineMainScreen main = a.Find<OnlineMainScreen>();
+                string press = main != null && i % 5 == 4 ? "A" : "Right";
+                TypedInput.Execute(press);
+                b("type " + press);
+                Frames(10);
+            }
+            Until(condition, what, 1);
+        }
+
+        [Fact]
+        public void TwoGamesPlayAMatchFromTheSessionListThroughTheLobbyToTheResult()
+        {
+            ToLobby();
+            Assert.Equal(new[] { "Alice", "Bob" }, NetworkHelper.NetworkSession.AllGamers.Select(g => g.Gamertag));
+            Assert.NotNull(((PlayerInfo)NetworkHelper.NetworkSession.AllGamers[1].Tag).Country);
+
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            PressUntil(true, "A", () => a.Find<OnlineMainScreen>() != null && BScreens.Contains("OnlineMainScreen"), "the match");
+            PlayUntil(() => a.Find<OnlineResultScreen>() != null && BScreens.Contains("OnlineResultScreen"), "both results");
+            output.WriteLine("match " + sw.ElapsedMilliseconds);
+            output.WriteLine(b("profile") + " / " + Profile.TotalGameCount + " " + Profile.TotalWinCount + " " + Profile.IsLoserDog);
+            PressUntil(true, "A", () => a.Find<OnlineSessionScreen>() != null, "Alice back at the session list");
+            output.WriteLine("back " + sw.ElapsedMilliseconds);
+        }
+    }
+}
