@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using WELBEDOR.GameBase;
+using WELBEDOR.GameScreen;
+using WELBEDOR.GameUtility;
+using Xunit;
+
+namespace WELBEDOR.Tests
+{
+    /// <summary>The medal browser (medals won, their amenities, on the hands in play) and the options, with their saves.</summary>
+    public class MedalOptionTests
+    {
+        // The 112-byte save (version 100): voice type at 78, hand size at 90, amenity flags from 96.
+        const int VoiceAt = 78, HandSizeAt = 90, AmenityAt = 96;
+
+        /// <summary>Writes the save file as the game writes it, into the device's "WELBEDOR" container.</summary>
+        static string WriteSave(string folder, int[] medal)
+        {
+            string path = Path.Combine(folder, "WELBEDOR", "save.data");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write((byte)100);
+                writer.Write((byte)0);
+                for (int i = 0; i < 4; i++) writer.Write(0);
+                for (int i = 0; i < Profile.maxMedalNumber; i++) writer.Write(medal[i]);
+                for (int i = 0; i < 4; i++) writer.Write(0);
+                writer.Write(new byte[2 + Profile.maxMedalNumber + 1]);
+            }
+            return path;
+        }
+
+        static int[] Medals(int index, int count)
+        {
+            int[] medal = new int[Profile.maxMedalNumber];
+            medal[index] = count;
+            return medal;
+        }
+
+        /// <summary>Steps the mode select right or left, then decides, until the screen opens.</summary>
+        static T OpenMode<T>(GameDriver game, string direction, int steps) where T : BaseScreen
+        {
+            game.Frames(60);
+            for (int i = 0; i < steps; i++) game.Type(direction, 30);
+            game.Type("A");
+            return game.WaitFor<T>();
+        }
+
+        static PlayerStatus PlayerHands(GameDriver game)
+        {
+            object system = typeof(FreePlayMainScreen).GetField("freePlayGameSystem", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(game.Find<FreePlayMainScreen>());
+            return ((PlayerStatus[])typeof(GameSystem).GetField("playerStatus", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system))[0];
+        }
+
+        static bool Drew(string start)
+        {
+            return DrawLog.LastFrame.Any(line => line.StartsWith(start));
+        }
+
+        [Fact]
+        public void MedalsWonShowAndAnUnlockedAmenityIsSavedAndShowsOnTheHandsInFreePlay()
+        {
+            using (GameDriver game = new GameDriver(trialLifted: true))
+            {
+                // medal 12 (hand size) won 5 times, its unlock count; medal 13 once of 1, medal 0 3 times of 20
+                int[] medal = Medals(12, 5);
+                medal[13] = 1;
+                medal[0] = 3;
+                string save = WriteSave(game.StorageFolder, medal);
+                game.ToModeSelect();
+                OpenMode<BrowseMedalScreen>(game, "Right", 3);
+                game.Frames(30);
+
+                // won medals in colour at their cells (column i / 3, row i % 3), the others black
+                Assert.True(Drew(@"texture Game2DTexture\MedalIcon at {X:976 Y:186 Width:128 Height:128} color {R:255 G:255 B:255"));
+                Assert.True(Drew(@"texture Game2DTexture\MedalIcon at {X:176 Y:186 Width:128 Height:128} color {R:255 G:255 B:255"));
+                Assert.True(Drew(@"texture Game2DTexture\MedalIcon at {X:176 Y:336 Width:128 Height:128} color {R:0 G:0 B:0"));
+
+                // medal 0 explains itself but is locked (3 of 20): deciding sets nothing
+                game.Type("A", 30);
+                Assert.True(Drew(@"texture Game2DTexture\MedalExplain "));
+                game.Type("A", 30);
+                Assert.True(Drew(@"texture Game2DTexture\MedalExplain "));
+                game.Type("B", 30);
+                Assert.False(Drew(@"texture Game2DTexture\MedalExplain "));
+
+                // medal 12 (column 4 by wrapping left) is unlocked: deciding sets it
+                game.Type("Left", 5);
+                game.Type("A", 30);
+                game.Type("A", 30);
+                Assert.True(Drew(@"texture Game2DTexture\SetAmenity at {X:976 Y:186 "));
+                Assert.False(Drew(@"texture Game2DTexture\MedalExplain "));
+
+                game.Type("B");
+                game.WaitFor<SaveFilePopup>();
+                game.WaitFor<ModeSelectScreen>();
+                byte[] saved = File.ReadAllBytes(save);
+                Assert.Equal(112, saved.Length);
+                Assert.Equal((int)HandModel.HandSize.Big, BitConverter.ToInt32(saved, HandSizeAt));
+                Assert.Equal(1, saved[AmenityAt + 12]);
+                Assert.True(Profile.IsEnableAmenity[12]);
+
+                OpenMode<FreePlayMainScreen>(game, "Left", 2);
+                game.Frames(5);
+                PlayerStatus hands = PlayerHands(game);
+                Assert.Equal(PlayerStatus.HandSizeType.Small, hands.handSizeType);
+                Assert.Equal(0.8f, hands.LeftHand.ScaleMatrix.M11, 3);
+            }
+        }
+    }
+}
