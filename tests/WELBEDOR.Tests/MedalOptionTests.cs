@@ -112,5 +112,96 @@ namespace WELBEDOR.Tests
                 Assert.Equal(0.8f, hands.LeftHand.ScaleMatrix.M11, 3);
             }
         }
+
+        [Fact]
+        public void AnOptionChangedIsSavedAndLoadedBack()
+        {
+            byte[] saved;
+            using (GameDriver game = new GameDriver(trialLifted: true))
+            {
+                string save = WriteSave(game.StorageFolder, new int[Profile.maxMedalNumber]);
+                game.ToModeSelect();
+                OpenMode<OptionScreen>(game, "Right", 4);
+                game.Frames(30);
+
+                // the next voice down, twice, and the vibration switched
+                game.Type("Down", 30);
+                game.Type("Down", 30);
+                bool vibration = Profile.IsVibration;
+                game.Type("X", 30);
+                Assert.Equal(0, Profile.VoiceType);
+
+                game.Type("B");
+                Assert.Equal(2, Profile.VoiceType);
+                Assert.Equal(!vibration, Profile.IsVibration);
+                game.WaitFor<SaveFilePopup>();
+                game.WaitFor<ModeSelectScreen>();
+                saved = File.ReadAllBytes(save);
+                Assert.Equal(2, BitConverter.ToInt32(saved, VoiceAt));
+            }
+
+            string folder = Path.Combine(Path.GetTempPath(), "welbedor-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "WELBEDOR"));
+            File.WriteAllBytes(Path.Combine(folder, "WELBEDOR", "save.data"), saved);
+            using (GameDriver game = new GameDriver(trialLifted: true, storageFolder: folder))
+            {
+                Profile.Initialize();
+                game.ToModeSelect();
+                Assert.Equal(2, Profile.VoiceType);
+            }
+        }
+
+        /// <summary>
+        /// With no storage device the save asks to go on unsaved: "No" undoes the change in Profile (the
+        /// amenity flags; the vibration flag turned back) and stays on the screen; cancelling again asks
+        /// again, and "Yes" leaves with the change kept and nothing saved.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ADeclinedSaveWithNoDeviceIsUndoneAndTheScreenStays(bool medals)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "welbedor-test-" + Guid.NewGuid().ToString("N"));
+            using (GameDriver game = new GameDriver(trialLifted: true, storageFolder: folder))
+            {
+                game.WaitFor<TitleScreen>();
+                game.PressUntil("Start", () => Guide.IsVisible, "the no-device box");
+                game.Type("answer 0");
+                game.PressUntil("A", () => game.Find<ModeSelectScreen>() != null, "mode select");
+                Profile.Medal[12] = 5;
+                Func<bool> changed;
+                if (medals)
+                {
+                    OpenMode<BrowseMedalScreen>(game, "Right", 4);
+                    game.Frames(30);
+                    game.Type("Left", 5);
+                    game.Type("A", 30);
+                    game.Type("A", 30);
+                    changed = () => Profile.IsEnableAmenity[12];
+                }
+                else
+                {
+                    OpenMode<OptionScreen>(game, "Right", 5);
+                    game.Frames(30);
+                    game.Type("X", 30);
+                    changed = () => !Profile.IsVibration;
+                }
+
+                game.Type("B");
+                Assert.True(Guide.IsVisible);
+                Assert.True(changed());
+                game.Type("answer 1", 60);
+                Assert.False(changed());
+                Assert.False(Guide.IsVisible);
+                Assert.Contains(game.Screens.GetScreens(), s => s is BrowseMedalScreen || s is OptionScreen);
+
+                game.Type("B");
+                Assert.True(Guide.IsVisible);
+                game.Type("answer 0");
+                game.WaitFor<ModeSelectScreen>();
+                Assert.True(changed());
+                Assert.False(Directory.Exists(folder));
+            }
+        }
     }
 }
