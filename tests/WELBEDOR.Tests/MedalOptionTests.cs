@@ -140,12 +140,13 @@ namespace WELBEDOR.Tests
                 Assert.Equal(2, BitConverter.ToInt32(saved, VoiceAt));
             }
 
+            // loaded back by a new start from that save (the vibration flag has no place in the 112 bytes)
+
             string folder = Path.Combine(Path.GetTempPath(), "welbedor-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "WELBEDOR"));
             File.WriteAllBytes(Path.Combine(folder, "WELBEDOR", "save.data"), saved);
             using (GameDriver game = new GameDriver(trialLifted: true, storageFolder: folder))
             {
-                Profile.Initialize();
                 game.ToModeSelect();
                 Assert.Equal(2, Profile.VoiceType);
             }
