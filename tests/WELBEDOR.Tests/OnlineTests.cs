@@ -10,7 +10,6 @@ using WELBEDOR.GameManager;
 using WELBEDOR.GameScreen;
 using WELBEDOR.GameUtility;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace WELBEDOR.Tests
 {
@@ -35,7 +34,6 @@ namespace WELBEDOR.Tests
                     case "modeselect": OnlineTests.ToModeSelect(game); return null;
                     case "screens": return string.Join(",", game.Screens.GetScreens().Select(s => s.GetType().Name));
                     case "profile": return Profile.TotalGameCount + " " + Profile.TotalWinCount + " " + Profile.IsLoserDog;
-                    case "draw": return Microsoft.Xna.Framework.Graphics.DrawLog.Describe();
                     case "dispose": game.Dispose(); return null;
                 }
                 throw new ArgumentException(line);
@@ -59,14 +57,12 @@ namespace WELBEDOR.Tests
     /// <summary>Online play between two games on this machine, through the game's own screens.</summary>
     public class OnlineTests : IDisposable
     {
-        readonly ITestOutputHelper output;
         readonly GameContext context = new GameContext();
         readonly GameDriver a;
         readonly Func<string, string> b;
 
-        public OnlineTests(ITestOutputHelper output)
+        public OnlineTests()
         {
-            this.output = output;
             Environment.SetEnvironmentVariable("WELBEDOR_NET_PORT", "47850");
             Environment.SetEnvironmentVariable("WELBEDOR_GAMERTAG", "Alice");
             a = new GameDriver(trialLifted: true);
@@ -85,6 +81,8 @@ namespace WELBEDOR.Tests
         {
             b("dispose");
             a.Dispose();
+            // The game keeps its session search in a static, which the next test's game would find under way.
+            NetworkHelper.DisposeSession();
             context.Unload();
             Environment.SetEnvironmentVariable("WELBEDOR_NET_PORT", null);
             Environment.SetEnvironmentVariable("WELBEDOR_GAMERTAG", null);
@@ -94,6 +92,9 @@ namespace WELBEDOR.Tests
         internal static void ToModeSelect(GameDriver game)
         {
             StorageManager storage = (StorageManager)game.Game.Services.GetService(typeof(StorageManager));
+            // The device is chosen afresh by a load, as the title does (the game keeps it in a static).
+            storage.Load();
+            Assert.True(storage.IsNotFile());
             storage.Save(new StorageManager.StoreData());
             Assert.True(storage.IsSaved());
             game.ToModeSelect();
@@ -132,21 +133,15 @@ namespace WELBEDOR.Tests
             for (int i = 0; i < count; i++) { a.Frames(1); b("frames 1"); }
         }
 
-        /// <summary>Alice makes a room for two; Bob searches again, finds it and joins; both stand in the lobby.</summary>
+        /// <summary>Alice makes a room for two; Bob searches again, finds it and joins; both stand ready in the lobby.</summary>
         void ToLobby()
         {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            Until(() => !AScreens.Contains("SessionSearchPopup") && !BScreens.Contains("SessionSearchPopup"), "the first searches");
-            output.WriteLine("searched " + sw.ElapsedMilliseconds);
             PressUntil(true, "Y", () => a.Find<OnlineWaitScreen>() != null, "Alice's room maker");
             PressUntil(true, "A", () => NetworkHelper.IsExist, "Alice's room");
-            output.WriteLine("room " + sw.ElapsedMilliseconds);
             PressUntil(false, "X", () => BScreens.Contains("SessionSearchPopup"), "Bob's search");
-            Until(() => !BScreens.Contains("SessionSearchPopup"), "Bob's search to end");
-            output.WriteLine("searched " + sw.ElapsedMilliseconds);
+            Until(() => !BScreens.Contains("SessionSearchPopup"), "the end of Bob's search");
             PressUntil(false, "A", () => NetworkHelper.NetworkSession.AllGamers.Count == 2, "Bob in Alice's room");
             Until(() => BScreens.Contains("OnlineWaitScreen") && NetworkHelper.NetworkSession.IsEveryoneReady, "Bob in the lobby, everyone ready");
-            output.WriteLine("lobby " + sw.ElapsedMilliseconds);
         }
 
         /// <summary>Plays turns, each parent calling the most thumbs (no trigger is held, so every thumb is up), until the condition holds.</summary>
@@ -170,13 +165,35 @@ namespace WELBEDOR.Tests
             Assert.Equal(new[] { "Alice", "Bob" }, NetworkHelper.NetworkSession.AllGamers.Select(g => g.Gamertag));
             Assert.NotNull(((PlayerInfo)NetworkHelper.NetworkSession.AllGamers[1].Tag).Country);
 
-            var sw = System.Diagnostics.Stopwatch.StartNew();
             PressUntil(true, "A", () => a.Find<OnlineMainScreen>() != null && BScreens.Contains("OnlineMainScreen"), "the match");
+            Until(() => GameRule.IsGameStart, "the fight call");
             PlayUntil(() => a.Find<OnlineResultScreen>() != null && BScreens.Contains("OnlineResultScreen"), "both results");
-            output.WriteLine("match " + sw.ElapsedMilliseconds);
-            output.WriteLine(b("profile") + " / " + Profile.TotalGameCount + " " + Profile.TotalWinCount + " " + Profile.IsLoserDog);
             PressUntil(true, "A", () => a.Find<OnlineSessionScreen>() != null, "Alice back at the session list");
-            output.WriteLine("back " + sw.ElapsedMilliseconds);
+            PressUntil(false, "A", () => BScreens.Contains("OnlineSessionScreen"), "Bob back at the session list");
+            Assert.False(GameRule.IsGameStart);
+
+            // One won and one lost: the loser wears the loser-dog flag; Alice's record is saved.
+            string alice = Profile.TotalGameCount + " " + Profile.TotalWinCount + " " + Profile.IsLoserDog;
+            Assert.Contains("1 1 False", new[] { alice, b("profile") });
+            Assert.Contains("1 0 True", new[] { alice, b("profile") });
+            byte[] save = File.ReadAllBytes(Directory.GetFiles(a.StorageFolder, "*", SearchOption.AllDirectories).Single());
+            Assert.Equal(1, BitConverter.ToInt32(save, 6));
+        }
+
+        [Fact]
+        public void APeerQuittingMidMatchBringsTheDisconnectPopupThenWithOneLeftTheEndPopup()
+        {
+            ToLobby();
+            PressUntil(true, "A", () => a.Find<OnlineMainScreen>() != null && BScreens.Contains("OnlineMainScreen"), "the match");
+            Until(() => GameRule.IsGameStart, "the fight call");
+
+            b("dispose");
+            Until(() => a.Find<DisconnectPopupScreen>() != null, "the disconnect popup");
+            Assert.Contains(DrawLog.LastFrame, line => line.Contains("\"Bob\""));
+            Until(() => a.Find<GameEndPopupScreen>() != null, "the end popup");
+            Until(() => a.Find<OnlineSessionScreen>() != null, "the session list");
+            Assert.False(NetworkHelper.IsExist);
+            Assert.False(GameRule.IsGameStart);
         }
     }
 }

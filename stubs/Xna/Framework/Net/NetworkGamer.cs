@@ -18,8 +18,8 @@ namespace Microsoft.Xna.Framework.Net
             Id = id;
         }
 
-        // The host's own gamer joins its session first.
-        public bool IsHost { get { return Id == 0; } }
+        // The host's own gamer joins its session first; when it leaves, the next one to have joined is host.
+        public bool IsHost { get { return Session.AllGamers[0] == this; } }
         public bool IsLocal { get { return this is LocalNetworkGamer; } }
         public bool IsReady { get { return Ready; } }
     }

@@ -38,7 +38,8 @@ namespace Microsoft.Xna.Framework.Net
         public NetworkSessionProperties SessionProperties { get; private set; }
         public NetworkSessionState SessionState { get; private set; }
         public int MaxGamers { get; private set; }
-        // The host lives in the game that made the session, so when that game quits the session ends.
+        // The host lives in the game that made the session, so when that game quits the session ends;
+        // with migration allowed it outlives that game's leaving it for as long as others stay.
         public bool AllowHostMigration { get; set; }
         public bool IsDisposed { get; private set; }
         public bool IsHost { get { return localGamers[0].IsHost; } }
@@ -210,7 +211,7 @@ namespace Microsoft.Xna.Framework.Net
         {
             NetworkSession[] sessions;
             lock (open) sessions = open.ToArray();
-            foreach (NetworkSession session in sessions) session.Dispose();
+            foreach (NetworkSession session in sessions) { session.AllowHostMigration = false; session.Dispose(); }
         }
 
         #endregion
@@ -326,7 +327,7 @@ namespace Microsoft.Xna.Framework.Net
             if (IsDisposed) return;
             IsDisposed = true;
             lock (open) open.Remove(this);
-            if (host != null) host.Stop();
+            if (host != null && !AllowHostMigration) host.Stop();
             client.Close();
         }
     }

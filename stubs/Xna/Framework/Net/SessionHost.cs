@@ -210,6 +210,7 @@ namespace Microsoft.Xna.Framework.Net
             lock (members)
             {
                 if (members.Remove(member) && !stopped) Broadcast((byte)'l', w => w.Write(member.Id));
+                if (members.Count == 0) listener.Stop();
             }
         }
 
