@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Microsoft.Xna.Framework.Graphics;
 using WELBEDOR.GameBase;
 using WELBEDOR.GameScreen;
 using WELBEDOR.GameUtility;
@@ -60,6 +61,9 @@ namespace WELBEDOR.Tests
             using (GameDriver game = new GameDriver(trialLifted: true))
             {
                 WinOneChallenger(game);
+                // the next challenger is called out, then counted in the corner
+                game.Until(() => DrawLog.LastFrame.Any(l => l.StartsWith(@"texture Game2DTexture\WinPersonCount at {X:909 Y:186 ")), "challenger call");
+                game.Until(() => DrawLog.LastFrame.Any(l => l.StartsWith(@"texture Game2DTexture\PointNumber at {X:200 Y:10 ")), "challenger count");
                 Lose(game);
                 Assert.Equal(1, GameRule.TrainingWinCount);
                 Assert.Equal(GameRule.ResultState.Lose, GameRule.Result);
@@ -75,6 +79,41 @@ namespace WELBEDOR.Tests
                 byte[] save = File.ReadAllBytes(Directory.GetFiles(game.StorageFolder, "save.data", SearchOption.AllDirectories).Single());
                 Assert.Equal(Profile.TotalPoint, BitConverter.ToInt32(save, 2));
             }
+        }
+
+        [Theory]
+        [InlineData(99, GameRule.ResultState.Lose)]
+        [InlineData(100, GameRule.ResultState.Win)]
+        public void HundredWinsEndTheRunBelowThatTheNextChallengerComes(int winCount, GameRule.ResultState endedBy)
+        {
+            using (GameDriver game = new GameDriver(trialLifted: true))
+            {
+                WinOneChallenger(game);
+                GameRule.TrainingWinCount = winCount;
+                Lose(game);
+                Assert.Equal(endedBy, GameRule.Result);
+                Assert.Equal(winCount, GameRule.TrainingWinCount);
+            }
+        }
+
+        /// <summary>How often, in 400 calls, the CPU raises a thumb where the easy CPU raises none.</summary>
+        [Theory]
+        [InlineData(false, 0, 0, 80)]     // not parent, no wins: easy 95 times in 100
+        [InlineData(false, 95, 200, 400)] // not parent, 95 wins: never easy
+        [InlineData(true, 0, 200, 400)]   // the parent is never easy
+        public void TheCpuIsEasyOnlyWhenNotParentLessSoWithEachWin(bool isParent, int winCount, int min, int max)
+        {
+            TrainingAIControl ai = new TrainingAIControl();
+            int raised = 0;
+            for (int i = 0; i < 400; i++)
+            {
+                ai.SelectNumber(4);
+                bool left = false, right = false;
+                // the player shows both thumbs and the call is 1: the easy CPU, already met, raises none
+                ai.ControlFinger(ref left, ref right, false, isParent, 1, true, true, winCount);
+                if (left || right) raised++;
+            }
+            Assert.InRange(raised, min, max);
         }
     }
 }

@@ -50,11 +50,11 @@ namespace WELBEDOR.GameScreen
 			// The opponent in slot 1 is one rank above the player in slot 0. Black stays Black, and
 			// God, the last rank with hand textures, stays God.
 			int rank = ( int ) Profile.Rank;
-			if ( rank == ( int ) GameRule.Rank.Black || rank == ( int ) GameRule.Rank.God )
+			if ( rank == ( int ) GameRule.Rank.Black )
 			{
 				rank = ( int ) GameRule.Rank.Black;
 			}
-			else
+			else if ( rank != ( int ) GameRule.Rank.God )
 			{
 				++rank;
 			}
