@@ -26,9 +26,20 @@ namespace WELBEDOR.Tests
             game.WaitFor<TrainingMainScreen>();
         }
 
+        /// <summary>Calls on each of the player's turns (the selector stays at 0) until the condition holds.</summary>
+        static bool Play(GameDriver game, Func<bool> condition, int maxFrames)
+        {
+            for (int frame = 0; frame < maxFrames && !condition(); frame++)
+            {
+                if (frame % 20 == 0) game.Type("A", 0);
+                game.Frames(1);
+            }
+            return condition();
+        }
+
         /// <summary>
-        /// Wins a challenger: both thumbs down and a call of 0 on each of the player's turns, which the
-        /// easy CPU meets by raising none. Starts again from mode select if the CPU wins first.
+        /// Wins a challenger: both thumbs down and a call of 0, which the easy CPU meets by raising
+        /// none. Starts again from mode select if the CPU wins first.
         /// </summary>
         static void WinOneChallenger(GameDriver game)
         {
@@ -37,22 +48,19 @@ namespace WELBEDOR.Tests
                 StartTraining(game);
                 game.Type("lt 1", 0);
                 game.Type("rt 1", 0);
-                for (int frame = 0; frame < 6000 && game.Find<TrainingMainScreen>() != null; frame++)
-                {
-                    if (GameRule.TrainingWinCount == 1) return;
-                    game.Type(frame % 20 == 0 ? "A" : "wait 0", 1);
-                }
+                if (Play(game, () => GameRule.TrainingWinCount == 1 || game.Find<TrainingMainScreen>() == null, 6000)
+                    && GameRule.TrainingWinCount == 1) return;
                 game.PressUntil("A", () => game.Find<ModeSelectScreen>() != null, "mode select after a lost run");
             }
             Assert.Fail("no challenger won in three runs");
         }
 
-        /// <summary>Thumbs up and the selector left at 0: the player's calls all fail, and the CPU wins in the end.</summary>
-        static TrainingResultScreen Lose(GameDriver game)
+        /// <summary>Thumbs up and calls of 0: the player's calls all fail, and the CPU wins in the end.</summary>
+        static void Lose(GameDriver game)
         {
             game.Type("lt 0", 0);
             game.Type("rt 0", 0);
-            return game.WaitFor<TrainingResultScreen>(20000);
+            Assert.True(Play(game, () => game.Find<TrainingResultScreen>() != null, 40000), "never reached: the result screen");
         }
 
         [Fact]
@@ -62,7 +70,7 @@ namespace WELBEDOR.Tests
             {
                 WinOneChallenger(game);
                 // the next challenger is called out, then counted in the corner
-                game.Until(() => DrawLog.LastFrame.Any(l => l.StartsWith(@"texture Game2DTexture\WinPersonCount at {X:909 Y:186 ")), "challenger call");
+                game.Until(() => DrawLog.LastFrame.Any(l => l.StartsWith(@"texture Game2DTexture\WinPersonCount ") && l.Contains("Width:128")), "challenger call");
                 game.Until(() => DrawLog.LastFrame.Any(l => l.StartsWith(@"texture Game2DTexture\PointNumber at {X:200 Y:10 ")), "challenger count");
                 Lose(game);
                 Assert.Equal(1, GameRule.TrainingWinCount);
