@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using WELBEDOR.GameBase;
@@ -29,6 +30,8 @@ namespace WELBEDOR.Tests
             if (storageFolder == null) Directory.CreateDirectory(StorageFolder);
             Environment.SetEnvironmentVariable("WELBEDOR_STORAGE", StorageFolder);
             Guide.SimulateTrialMode = !trialLifted;
+            // as in a new process: no storage device chosen yet (StorageManager keeps it in a static)
+            typeof(StorageManager).GetField("device", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Game = new WELBEDORGame();
             Game.RunOneFrame();
         }
