@@ -34,6 +34,7 @@ namespace WELBEDOR.Tests
                     case "modeselect": OnlineTests.ToModeSelect(game); return null;
                     case "screens": return string.Join(",", game.Screens.GetScreens().Select(s => s.GetType().Name));
                     case "profile": return Profile.TotalGameCount + " " + Profile.TotalWinCount + " " + Profile.IsLoserDog;
+                    case "gamestart": return GameRule.IsGameStart.ToString();
                     case "dispose": game.Dispose(); return null;
                 }
                 throw new ArgumentException(line);
@@ -133,11 +134,17 @@ namespace WELBEDOR.Tests
             for (int i = 0; i < count; i++) { a.Frames(1); b("frames 1"); }
         }
 
-        /// <summary>Alice makes a room for two; Bob searches again, finds it and joins; both stand ready in the lobby.</summary>
-        void ToLobby()
+        /// <summary>Alice makes a room for two and waits in its lobby.</summary>
+        void ToRoom()
         {
             PressUntil(true, "Y", () => a.Find<OnlineWaitScreen>() != null, "Alice's room maker");
             PressUntil(true, "A", () => NetworkHelper.IsExist, "Alice's room");
+        }
+
+        /// <summary>Alice makes a room for two; Bob searches again, finds it and joins; both stand ready in the lobby.</summary>
+        void ToLobby()
+        {
+            ToRoom();
             PressUntil(false, "X", () => BScreens.Contains("SessionSearchPopup"), "Bob's search");
             Until(() => !BScreens.Contains("SessionSearchPopup"), "the end of Bob's search");
             PressUntil(false, "A", () => NetworkHelper.NetworkSession.AllGamers.Count == 2, "Bob in Alice's room");
@@ -194,6 +201,34 @@ namespace WELBEDOR.Tests
             Until(() => a.Find<OnlineSessionScreen>() != null, "the session list");
             Assert.False(NetworkHelper.IsExist);
             Assert.False(GameRule.IsGameStart);
+        }
+
+        /// <summary>Bob accepts Alice's invite at mode select (it leads him through the title) or in a free-play game (straight in).</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AnInviteAcceptedTypedLeadsIntoTheInvitersLobby(bool inGame)
+        {
+            PressUntil(false, "B", () => BScreens.Contains("ModeSelectScreen"), "Bob back at mode select");
+            if (inGame)
+            {
+                Frames(120);
+                b("type Right");
+                Frames(60);
+                b("type A");
+                Until(() => b("gamestart") == "True", "Bob's free-play game under way");
+            }
+            ToRoom();
+            // Alice invites until Bob's typed "invite" finds her invite waiting and his screens start to change.
+            PressUntil(true, "Y", () => { b("type invite"); return BScreens.Contains("TransitionScreen"); }, "Bob accepting the invite");
+            if (!inGame)
+            {
+                Until(() => BScreens.Contains("TitleScreen"), "Bob at the title");
+                PressUntil(false, "Start", () => BScreens.Contains("InviteJoinSessionScreen"), "Bob joining by the invite");
+            }
+            Until(() => BScreens.Contains("OnlineWaitScreen") && NetworkHelper.NetworkSession.AllGamers.Count == 2, "Bob in Alice's lobby");
+            Assert.Equal(new[] { "Alice", "Bob" }, NetworkHelper.NetworkSession.AllGamers.Select(g => g.Gamertag));
+            Assert.Equal("False", b("gamestart"));
         }
     }
 }
