@@ -17,16 +17,29 @@ namespace WELBEDOR.GameScreen
         /// </summary>
         private Rectangle backSourceRect = new Rectangle(0, 0, 1, 1);
         private Color backColor = new Color(255, 255, 255, 100);
+        /// <summary>
+        /// 表示するメッセージ画像（ローカライズ前の名前）
+        /// </summary>
+        private readonly string messageAssetName;
 
         public LoadPopupScreen()
-            : base()
+            : this("Game2DTexture\\LoadPopup")
         {
 
         }
 
+        /// <summary>
+        /// 別のメッセージで同じポップアップを出す（SaveFilePopup）
+        /// </summary>
+        protected LoadPopupScreen(string messageAssetName)
+            : base()
+        {
+            this.messageAssetName = messageAssetName;
+        }
+
         public override void LoadContent()
         {
-            texture = ScreenManager.Game.Content.Load<Texture2D>(LocalizeManager.GetLocalizeAssetName("Game2DTexture\\LoadPopup", ScreenManager.Game.Content));
+            texture = ScreenManager.Game.Content.Load<Texture2D>(LocalizeManager.GetLocalizeAssetName(messageAssetName, ScreenManager.Game.Content));
             // Centres the popup once, from the viewport size at load time; a viewport change after
             // loading leaves it where it was.
             rect = new Rectangle(ViewportHelper.CenterWidth(ScreenManager.GraphicsDevice, texture.Width),
