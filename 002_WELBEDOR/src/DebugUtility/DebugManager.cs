@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace WELBEDOR.DebugUtility
 {
     /// <summary>
-    /// デバッグ表示用のコンポーネントが共有するSpriteBatchとフォントを管理する
+    /// デバッグ表示用のコンポーネントが共有するSpriteBatchを管理する
     /// ゲームサービスとして登録されるので、各コンポーネントはServicesから取得して使う
     /// </summary>
     public class DebugManager : DrawableGameComponent
@@ -19,11 +19,6 @@ namespace WELBEDOR.DebugUtility
         /// デバッグ描画用のSpriteBatch
         /// </summary>
         public SpriteBatch SpriteBatch { get; private set; }
-
-        /// <summary>
-        /// デバッグ描画用のフォント
-        /// </summary>
-        public SpriteFont DebugFont { get; private set; }
 
         #endregion
 
@@ -47,7 +42,6 @@ namespace WELBEDOR.DebugUtility
         protected override void LoadContent()
         {
             SpriteBatch = new SpriteBatch(GraphicsDevice);
-            DebugFont = Game.Content.Load<SpriteFont>("DebugAsset\\DebugFont");
 
             base.LoadContent();
         }

@@ -12,12 +12,5 @@ namespace WELBEDOR.DebugUtility
     /// </summary>
     public interface IDebugCommandHost : IDebugEchoListner
     {
-        /// <summary>
-        /// コマンドを登録する
-        /// </summary>
-        /// <param name="command">コマンド名</param>
-        /// <param name="description">コマンドの説明</param>
-        /// <param name="callback">コマンド実行時に呼ばれる処理</param>
-        void RegisterCommand(string command, string description, DebugCommandExecute callback);
     }
 }

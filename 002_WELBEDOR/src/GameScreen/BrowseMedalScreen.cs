@@ -349,7 +349,7 @@ namespace WELBEDOR.GameScreen
             profileBox.Initialize();
             // The box starts at profileStartPosition, off the top of the screen, and is hidden
             // until Y slides it in.
-            profileBox.BeginProfile(profileStartPosition, (int)Profile.Rank, Profile.NextRankPoint[(int)Profile.Rank], Profile.TotalGameCount, Profile.TotalWinCount, Profile.IsLoserDog);
+            profileBox.BeginProfile(profileStartPosition, (int)Profile.Rank, Profile.GetNextPoint(), Profile.TotalGameCount, Profile.TotalWinCount, Profile.IsLoserDog);
 
             medalExplain = new MedalExplainSystem();
             medalExplain.LoadContent(content, ScreenManager);

@@ -37,11 +37,6 @@ namespace WELBEDOR.GameUtility
         #region フィールド
 
         /// <summary>
-        /// 画面全体の領域
-        /// </summary>
-        public Rectangle ClientArea;
-
-        /// <summary>
         /// タイトルセーフエリア（配置の基準になる領域）
         /// </summary>
         public Rectangle SafeArea;
@@ -56,7 +51,6 @@ namespace WELBEDOR.GameUtility
         /// <param name="viewport">配置先のビューポート</param>
         public Layout(Viewport viewport)
         {
-            ClientArea = new Rectangle(viewport.X, viewport.Y, viewport.Width, viewport.Height);
             SafeArea = viewport.TitleSafeArea;
         }
 

@@ -8,9 +8,6 @@ namespace Microsoft.Xna.Framework.Net
     {
         public PacketWriter() : base(new MemoryStream()) { }
 
-        public int Length { get { return (int)BaseStream.Length; } }
-        public int Position { get { return (int)BaseStream.Position; } set { BaseStream.Position = value; } }
-
         // The bytes written so far, leaving the writer empty for the next packet.
         internal byte[] Take()
         {
@@ -26,7 +23,6 @@ namespace Microsoft.Xna.Framework.Net
         public PacketReader() : base(new MemoryStream()) { }
 
         public int Length { get { return (int)BaseStream.Length; } }
-        public int Position { get { return (int)BaseStream.Position; } set { BaseStream.Position = value; } }
 
         // Holds one received packet, read from its start.
         internal void Fill(byte[] packet)
