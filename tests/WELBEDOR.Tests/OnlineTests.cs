@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Runtime.Loader;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using WELBEDOR.GameManager;
 using WELBEDOR.GameScreen;
@@ -35,6 +36,8 @@ namespace WELBEDOR.Tests
                     case "screens": return string.Join(",", game.Screens.GetScreens().Select(s => s.GetType().Name));
                     case "profile": return Profile.TotalGameCount + " " + Profile.TotalWinCount + " " + Profile.IsLoserDog;
                     case "gamestart": return GameRule.IsGameStart.ToString();
+                    case "session": return NetworkHelper.IsExist.ToString();
+                    case "trial": Guide.SimulateTrialMode = true; return null;
                     case "dispose": game.Dispose(); return null;
                 }
                 throw new ArgumentException(line);
@@ -229,6 +232,26 @@ namespace WELBEDOR.Tests
             Until(() => BScreens.Contains("OnlineWaitScreen") && NetworkHelper.NetworkSession.AllGamers.Count == 2, "Bob in Alice's lobby");
             Assert.Equal(new[] { "Alice", "Bob" }, NetworkHelper.NetworkSession.AllGamers.Select(g => g.Gamertag));
             Assert.Equal("False", b("gamestart"));
+        }
+
+        [Fact]
+        public void AGameInTheTrialTakesNoInvite()
+        {
+            PressUntil(false, "B", () => BScreens.Contains("ModeSelectScreen"), "Bob back at mode select");
+            b("trial");
+            ToRoom();
+            for (int i = 0; i < 10; i++)
+            {
+                TypedInput.Execute("Y");
+                Frames(10);
+                b("type invite");
+                Frames(10);
+            }
+            Frames(120);
+            Assert.Equal("ModeSelectScreen", BScreens.Split(',').Last());
+            Assert.DoesNotContain("TitleScreen", BScreens);
+            Assert.Equal("False", b("session"));
+            Assert.Single(NetworkHelper.NetworkSession.AllGamers);
         }
     }
 }

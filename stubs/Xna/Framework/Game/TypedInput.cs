@@ -98,7 +98,7 @@ namespace Microsoft.Xna.Framework
             }
             else if (words.Length == 1 && command == "invite")
             {
-                if (!NetworkSession.AcceptInvite()) Console.WriteLine("no invite waiting");
+                if (!NetworkSession.AcceptInvite()) Console.WriteLine(Guide.IsTrialMode ? "a game in the trial may not play online" : "no invite waiting");
             }
             else if (words.Length == 1 && command == "quit")
             {

@@ -85,10 +85,11 @@ namespace Microsoft.Xna.Framework.GamerServices
         public SignedInGamer Gamer { get; private set; }
     }
 
-    // A local profile may play online and buy content; the marketplace itself sells nothing here.
+    // A local profile may buy content (the marketplace itself sells nothing here), and play online
+    // unless the game is a trial, as on XNA.
     public class GamerPrivileges
     {
-        public bool AllowOnlineSessions { get { return true; } }
+        public bool AllowOnlineSessions { get { return !Guide.IsTrialMode; } }
         public bool AllowPurchaseContent { get { return true; } }
     }
 

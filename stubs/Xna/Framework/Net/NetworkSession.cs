@@ -85,11 +85,18 @@ namespace Microsoft.Xna.Framework.Net
             throw new GamerPrivilegeException();
         }
 
+        // A game in the trial may not play online: no session is made, found or joined.
+        static void CheckPrivileges()
+        {
+            if (Guide.IsTrialMode) throw new GamerPrivilegeException();
+        }
+
         #region Create, find and join
 
         public static NetworkSession Create(NetworkSessionType sessionType, IEnumerable<SignedInGamer> localGamers,
             int maxGamers, int privateGamerSlots, NetworkSessionProperties sessionProperties)
         {
+            CheckPrivileges();
             SessionHost host = new SessionHost(maxGamers, privateGamerSlots, sessionProperties ?? new NetworkSessionProperties());
             try { return new NetworkSession(host.Port, FirstGamertag(localGamers), true, false, host); }
             catch (Exception) { host.Stop(); throw; }
@@ -100,6 +107,7 @@ namespace Microsoft.Xna.Framework.Net
         public static IAsyncResult BeginFind(NetworkSessionType sessionType, IEnumerable<SignedInGamer> localGamers,
             NetworkSessionProperties searchProperties, AsyncCallback callback, object asyncState)
         {
+            CheckPrivileges();
             string gamertag = FirstGamertag(localGamers);
             return Run(() =>
             {
@@ -131,11 +139,13 @@ namespace Microsoft.Xna.Framework.Net
 
         public static NetworkSession Join(AvailableNetworkSession availableSession)
         {
+            CheckPrivileges();
             return new NetworkSession(availableSession.Port, availableSession.Gamertag, false, false, null);
         }
 
         public static IAsyncResult BeginJoin(AvailableNetworkSession availableSession, AsyncCallback callback, object asyncState)
         {
+            CheckPrivileges();
             return Run(() => Join(availableSession), callback, asyncState);
         }
 
@@ -146,6 +156,7 @@ namespace Microsoft.Xna.Framework.Net
 
         public static IAsyncResult BeginJoinInvited(int maxLocalGamers, AsyncCallback callback, object asyncState)
         {
+            CheckPrivileges();
             int port = invitedPort;
             invitedPort = -1;
             string gamertag = FirstGamertag(Gamer.SignedInGamers);
@@ -191,9 +202,11 @@ namespace Microsoft.Xna.Framework.Net
         /// <summary>
         /// Accepts a waiting invite from another game on this machine (the start's typed line
         /// "invite", or a test): raises InviteAccepted, and BeginJoinInvited then joins that session.
+        /// A game in the trial may not play online, so it takes no invite.
         /// </summary>
         public static bool AcceptInvite()
         {
+            if (Guide.IsTrialMode) return false;
             for (int port = Wire.BasePort; port < Wire.BasePort + Wire.PortCount; port++)
             {
                 lock (open) if (open.Exists(session => session.port == port)) continue;
