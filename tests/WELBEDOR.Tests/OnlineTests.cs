@@ -137,21 +137,23 @@ namespace WELBEDOR.Tests
             for (int i = 0; i < count; i++) { a.Frames(1); b("frames 1"); }
         }
 
-        /// <summary>Alice makes a room for two and waits in its lobby.</summary>
-        void ToRoom()
+        string Screens(bool onA) { return onA ? AScreens : BScreens; }
+
+        /// <summary>Alice (or Bob) makes a room for two and waits in its lobby.</summary>
+        void ToRoom(bool byAlice = true)
         {
-            PressUntil(true, "Y", () => a.Find<OnlineWaitScreen>() != null, "Alice's room maker");
-            PressUntil(true, "A", () => NetworkHelper.IsExist, "Alice's room");
+            PressUntil(byAlice, "Y", () => Screens(byAlice).Contains("OnlineWaitScreen"), "the room maker");
+            PressUntil(byAlice, "A", () => (byAlice ? NetworkHelper.IsExist.ToString() : b("session")) == "True", "the room");
         }
 
-        /// <summary>Alice makes a room for two; Bob searches again, finds it and joins; both stand ready in the lobby.</summary>
-        void ToLobby()
+        /// <summary>One makes a room for two; the other searches again, finds it and joins; both stand ready in the lobby.</summary>
+        void ToLobby(bool byAlice = true)
         {
-            ToRoom();
-            PressUntil(false, "X", () => BScreens.Contains("SessionSearchPopup"), "Bob's search");
-            Until(() => !BScreens.Contains("SessionSearchPopup"), "the end of Bob's search");
-            PressUntil(false, "A", () => NetworkHelper.NetworkSession.AllGamers.Count == 2, "Bob in Alice's room");
-            Until(() => BScreens.Contains("OnlineWaitScreen") && NetworkHelper.NetworkSession.IsEveryoneReady, "Bob in the lobby, everyone ready");
+            ToRoom(byAlice);
+            PressUntil(!byAlice, "X", () => Screens(!byAlice).Contains("SessionSearchPopup"), "the search");
+            Until(() => !Screens(!byAlice).Contains("SessionSearchPopup"), "the end of the search");
+            PressUntil(!byAlice, "A", () => NetworkHelper.IsExist && NetworkHelper.NetworkSession.AllGamers.Count == 2, "both in the room");
+            Until(() => Screens(!byAlice).Contains("OnlineWaitScreen") && NetworkHelper.NetworkSession.IsEveryoneReady, "both in the lobby, everyone ready");
         }
 
         /// <summary>Plays turns, each parent calling the most thumbs (no trigger is held, so every thumb is up), until the condition holds.</summary>
@@ -190,11 +192,14 @@ namespace WELBEDOR.Tests
             Assert.Equal(1, BitConverter.ToInt32(save, 6));
         }
 
-        [Fact]
-        public void APeerQuittingMidMatchBringsTheDisconnectPopupThenWithOneLeftTheEndPopup()
+        /// <summary>Bob quits, a gamer or the one who made the session (then Alice's game takes the session over as its host).</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void APeerQuittingMidMatchBringsTheDisconnectPopupThenWithOneLeftTheEndPopup(bool bobMadeTheSession)
         {
-            ToLobby();
-            PressUntil(true, "A", () => a.Find<OnlineMainScreen>() != null && BScreens.Contains("OnlineMainScreen"), "the match");
+            ToLobby(!bobMadeTheSession);
+            PressUntil(!bobMadeTheSession, "A", () => a.Find<OnlineMainScreen>() != null && BScreens.Contains("OnlineMainScreen"), "the match");
             Until(() => GameRule.IsGameStart, "the fight call");
 
             b("dispose");

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading;
@@ -18,10 +19,18 @@ namespace Microsoft.Xna.Framework.Net
         static readonly List<NetworkSession> open = new List<NetworkSession>();
         static int invitedPort = -1;
 
-        readonly TcpClient client;
-        readonly Stream stream;
+        TcpClient client;
+        Stream stream;
         readonly int port, localId;
-        readonly SessionHost host;
+        SessionHost host;
+        int privateGamerSlots, relayOwner;
+        volatile bool allowHostMigration;
+        // What the relay told of the session (on the receiving thread), for taking it over.
+        readonly SortedList<int, SessionHost.Member> roster = new SortedList<int, SessionHost.Member>();
+        bool playing;
+        // What this game sends while the relay moves, sent on to the new one.
+        readonly object sendLock = new object();
+        List<byte[]> held;
         readonly List<NetworkGamer> allGamers = new List<NetworkGamer>();
         readonly List<LocalNetworkGamer> localGamers = new List<LocalNetworkGamer>();
         readonly ConcurrentQueue<Action> pending = new ConcurrentQueue<Action>();
@@ -38,9 +47,13 @@ namespace Microsoft.Xna.Framework.Net
         public NetworkSessionProperties SessionProperties { get; private set; }
         public NetworkSessionState SessionState { get; private set; }
         public int MaxGamers { get; private set; }
-        // The host lives in the game that made the session, so when that game quits the session ends;
-        // with migration allowed it outlives that game's leaving it for as long as others stay.
-        public bool AllowHostMigration { get; set; }
+        // Known to every gamer of the session. Without it the session ends when the game that runs the
+        // relay goes; with it the remaining games keep the session under a new host (Migrate).
+        public bool AllowHostMigration
+        {
+            get { return allowHostMigration; }
+            set { allowHostMigration = value; Send((byte)'A', w => w.Write(value)); }
+        }
         public bool IsDisposed { get; private set; }
         public bool IsHost { get { return localGamers[0].IsHost; } }
 
@@ -65,6 +78,9 @@ namespace Microsoft.Xna.Framework.Net
                 if (answer != 0) { client.Close(); throw new NetworkSessionJoinException((NetworkSessionJoinError)(answer - 1)); }
                 localId = reader.ReadInt32();
                 MaxGamers = reader.ReadInt32();
+                privateGamerSlots = reader.ReadInt32();
+                relayOwner = reader.ReadInt32();
+                allowHostMigration = reader.ReadBoolean();
                 SessionProperties = Wire.ReadProperties(reader);
                 LocalNetworkGamer local = new LocalNetworkGamer(this, localId, gamertag);
                 localGamers.Add(local);
@@ -224,7 +240,12 @@ namespace Microsoft.Xna.Framework.Net
         {
             NetworkSession[] sessions;
             lock (open) sessions = open.ToArray();
-            foreach (NetworkSession session in sessions) { session.AllowHostMigration = false; session.Dispose(); }
+            foreach (NetworkSession session in sessions)
+            {
+                session.Dispose();
+                // The relay goes with this game; with migration allowed the other games take it over.
+                if (session.host != null) session.host.Stop();
+            }
         }
 
         #endregion
@@ -246,10 +267,15 @@ namespace Microsoft.Xna.Framework.Net
         internal void Send(byte type, Action<BinaryWriter> body)
         {
             if (IsDisposed) throw new ObjectDisposedException("NetworkSession");
-            // A lost host shows itself in Update as the end of the session.
-            try { Wire.Send(stream, type, body); }
-            catch (IOException) { }
-            catch (ObjectDisposedException) { }
+            byte[] message = Wire.Pack(type, body);
+            lock (sendLock)
+            {
+                if (held != null) { held.Add(message); return; }
+                // A lost host shows itself in Update as the end of the session, or as its migration.
+                try { stream.Write(message, 0, message.Length); }
+                catch (IOException) { }
+                catch (ObjectDisposedException) { }
+            }
         }
 
         NetworkGamer FindGamer(int id)
@@ -270,12 +296,14 @@ namespace Microsoft.Xna.Framework.Net
                             int id = reader.ReadInt32();
                             string gamertag = reader.ReadString();
                             bool ready = reader.ReadBoolean();
+                            roster[id] = new SessionHost.Member { Id = id, Gamertag = gamertag, IsReady = ready };
                             pending.Enqueue(() => AddGamer(id, gamertag, ready));
                             break;
                         }
                         case 'l':
                         {
                             int id = reader.ReadInt32();
+                            roster.Remove(id);
                             pending.Enqueue(() => RemoveGamer(id));
                             break;
                         }
@@ -283,10 +311,15 @@ namespace Microsoft.Xna.Framework.Net
                         {
                             int id = reader.ReadInt32();
                             bool ready = reader.ReadBoolean();
+                            if (roster.ContainsKey(id)) roster[id].IsReady = ready;
                             if (id != localId) pending.Enqueue(() => { NetworkGamer gamer = FindGamer(id); if (gamer != null) gamer.Ready = ready; });
                             break;
                         }
+                        case 'a':
+                            allowHostMigration = reader.ReadBoolean();
+                            break;
                         case 's':
+                            playing = true;
                             pending.Enqueue(() =>
                             {
                                 SessionState = NetworkSessionState.Playing;
@@ -304,11 +337,71 @@ namespace Microsoft.Xna.Framework.Net
                 }
             }
             catch (Exception) { }
+            BinaryReader next = IsDisposed || !allowHostMigration ? null : Migrate();
+            if (next != null) { Receive(next); return; }
             pending.Enqueue(() =>
             {
                 if (SessionEnded != null) SessionEnded(this, new NetworkSessionEndedEventArgs());
                 Dispose();
             });
+        }
+
+        // The relay went with its game, and its gamer with it: the first remaining gamer in joining
+        // order takes it over on the same port, and every remaining game joins it again as the same
+        // gamer, trying each gamer in turn for a second. The reader of the new relay, or null.
+        BinaryReader Migrate()
+        {
+            lock (sendLock) held = new List<byte[]>();
+            int gone = relayOwner;
+            roster.Remove(gone);
+            foreach (SessionHost.Member candidate in new List<SessionHost.Member>(roster.Values))
+            {
+                if (candidate.Id == localId)
+                {
+                    try { host = new SessionHost(port, MaxGamers, privateGamerSlots, SessionProperties, localId, playing, true, roster.Values); }
+                    catch (SocketException) { }
+                }
+                BinaryReader reader = Rejoin();
+                if (reader == null) continue;
+                relayOwner = candidate.Id;
+                pending.Enqueue(() => RemoveGamer(gone));
+                return reader;
+            }
+            lock (sendLock) held = null;
+            return null;
+        }
+
+        BinaryReader Rejoin()
+        {
+            Stopwatch clock = Stopwatch.StartNew();
+            do
+            {
+                TcpClient next = null;
+                try
+                {
+                    next = Wire.Open(port);
+                    Wire.Send(next.GetStream(), (byte)'M', w => { w.Write(localId); w.Write(localGamers[0].Gamertag); });
+                    BinaryReader reader = new BinaryReader(next.GetStream());
+                    if (reader.ReadByte() == 0)
+                    {
+                        lock (sendLock)
+                        {
+                            client.Close();
+                            client = next;
+                            stream = next.GetStream();
+                            foreach (byte[] message in held) stream.Write(message, 0, message.Length);
+                            held = null;
+                            if (IsDisposed) client.Close();
+                        }
+                        return reader;
+                    }
+                }
+                catch (Exception) { }
+                if (next != null) next.Close();
+                Thread.Sleep(50);
+            }
+            while (clock.ElapsedMilliseconds < 1000);
+            return null;
         }
 
         // AllGamers stays in joining order (the host's ids), the same in every game.
@@ -341,7 +434,7 @@ namespace Microsoft.Xna.Framework.Net
             IsDisposed = true;
             lock (open) open.Remove(this);
             if (host != null && !AllowHostMigration) host.Stop();
-            client.Close();
+            lock (sendLock) client.Close();
         }
     }
 }

@@ -2,8 +2,10 @@
 // Not Microsoft's code. The game that creates a session runs this host: it listens on the first free
 // port of a small range (setting WELBEDOR_NET_PORT and the next ports) at the address of the setting
 // WELBEDOR_NET_ADDRESS, keeps the gamer list and relays every message to every gamer, its own included.
-// Other games find it by asking each port of the range. Only sockets are shared, never statics, so two
-// games in one process (each in its own load context) meet exactly as two processes do.
+// When it goes with its game and the session allows host migration, the first remaining gamer's game
+// runs it anew on the same port (NetworkSession.Migrate). Other games find it by asking each port of the
+// range. Only sockets are shared, never statics, so two games in one process (each in its own load
+// context) meet exactly as two processes do.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,9 +16,10 @@ using System.Threading;
 namespace Microsoft.Xna.Framework.Net
 {
     // What goes over the wire: a type byte, then its fields as BinaryWriter writes them.
-    // Requests on a fresh connection: 'I' info, 'V' claim an invite, 'J' join.
-    // A member sends 'R' ready, 'S' start, 'D' data, 'N' invite; the host sends 'j' joined,
-    // 'l' left, 'r' ready, 's' started, 'd' data. A closed connection ends the session.
+    // Requests on a fresh connection: 'I' info, 'V' claim an invite, 'J' join, 'M' join again as the
+    // same gamer after a migration. A member sends 'R' ready, 'S' start, 'D' data, 'N' invite,
+    // 'A' allow host migration; the host sends 'j' joined, 'l' left, 'r' ready, 's' started, 'd' data,
+    // 'a' host migration allowed. A closed connection ends the session, unless it migrates.
     internal static class Wire
     {
         public const int PortCount = 16;
@@ -55,11 +58,17 @@ namespace Microsoft.Xna.Framework.Net
 
         public static void Send(Stream stream, byte type, Action<BinaryWriter> body)
         {
+            byte[] message = Pack(type, body);
+            lock (stream) stream.Write(message, 0, message.Length);
+        }
+
+        public static byte[] Pack(byte type, Action<BinaryWriter> body)
+        {
             MemoryStream message = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(message);
             writer.Write(type);
             if (body != null) body(writer);
-            lock (stream) stream.Write(message.GetBuffer(), 0, (int)message.Length);
+            return message.ToArray();
         }
 
         public static void Write(BinaryWriter writer, NetworkSessionProperties properties)
@@ -86,7 +95,7 @@ namespace Microsoft.Xna.Framework.Net
 
     internal class SessionHost
     {
-        class Member
+        internal class Member
         {
             public int Id;
             public string Gamertag;
@@ -98,8 +107,8 @@ namespace Microsoft.Xna.Framework.Net
         readonly List<Member> members = new List<Member>();
         readonly int maxGamers, privateGamerSlots;
         readonly NetworkSessionProperties properties;
-        int nextId, invites;
-        bool playing, stopped;
+        int nextId, invites, ownerId;
+        bool playing, stopped, allowHostMigration;
 
         public int Port { get; private set; }
 
@@ -118,13 +127,49 @@ namespace Microsoft.Xna.Framework.Net
             new Thread(Accept) { IsBackground = true }.Start();
         }
 
+        // Takes over a session whose host went with its game: the same port, state and properties, and
+        // the remaining gamers, each of them back once its game joins again. The owner is the new host's
+        // gamer. A gamer whose game has not joined again within two seconds has left.
+        public SessionHost(int port, int maxGamers, int privateGamerSlots, NetworkSessionProperties properties,
+            int ownerId, bool playing, bool allowHostMigration, IEnumerable<Member> remaining)
+        {
+            this.maxGamers = maxGamers;
+            this.privateGamerSlots = privateGamerSlots;
+            this.properties = properties;
+            this.ownerId = ownerId;
+            this.playing = playing;
+            this.allowHostMigration = allowHostMigration;
+            foreach (Member member in remaining)
+            {
+                members.Add(new Member { Id = member.Id, Gamertag = member.Gamertag, IsReady = member.IsReady });
+                nextId = Math.Max(nextId, member.Id + 1);
+            }
+            Port = port;
+            listener = new TcpListener(Wire.Address, port);
+            listener.Start();
+            new Thread(Accept) { IsBackground = true }.Start();
+            new Thread(() =>
+            {
+                Thread.Sleep(2000);
+                lock (members)
+                {
+                    foreach (Member member in members.FindAll(m => m.Client == null))
+                    {
+                        members.Remove(member);
+                        if (!stopped) Broadcast((byte)'l', w => w.Write(member.Id));
+                    }
+                    if (members.Count == 0) listener.Stop();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
         public void Stop()
         {
             listener.Stop();
             lock (members)
             {
                 stopped = true;
-                foreach (Member member in members) member.Client.Close();
+                foreach (Member member in members) if (member.Client != null) member.Client.Close();
             }
         }
 
@@ -179,6 +224,10 @@ namespace Microsoft.Xna.Framework.Net
                         member = Join(client, reader.ReadString(), reader.ReadBoolean(), reader.ReadBoolean());
                         if (member == null) { client.Close(); return; }
                         break;
+                    case 'M':
+                        member = Rejoin(client, reader.ReadInt32(), reader.ReadString());
+                        if (member == null) { client.Close(); return; }
+                        break;
                     default:
                         client.Close();
                         return;
@@ -200,6 +249,10 @@ namespace Microsoft.Xna.Framework.Net
                             break;
                         case 'N':
                             lock (members) invites++;
+                            break;
+                        case 'A':
+                            bool allow = reader.ReadBoolean();
+                            lock (members) { allowHostMigration = allow; Broadcast((byte)'a', w => w.Write(allow)); }
                             break;
                     }
                 }
@@ -230,7 +283,11 @@ namespace Microsoft.Xna.Framework.Net
                     return null;
                 }
                 Member member = new Member { Id = nextId++, Gamertag = gamertag, Client = client };
-                Wire.Send(stream, 0, w => { w.Write(member.Id); w.Write(maxGamers); Wire.Write(w, properties); });
+                Wire.Send(stream, 0, w =>
+                {
+                    w.Write(member.Id); w.Write(maxGamers); w.Write(privateGamerSlots); w.Write(ownerId); w.Write(allowHostMigration);
+                    Wire.Write(w, properties);
+                });
                 foreach (Member other in members)
                 {
                     Wire.Send(stream, (byte)'j', w => { w.Write(other.Id); w.Write(other.Gamertag); w.Write(other.IsReady); });
@@ -241,10 +298,23 @@ namespace Microsoft.Xna.Framework.Net
             }
         }
 
+        // A remaining gamer's game joins again after a migration, as the same gamer.
+        Member Rejoin(TcpClient client, int id, string gamertag)
+        {
+            lock (members)
+            {
+                Member member = members.Find(m => m.Id == id && m.Gamertag == gamertag && m.Client == null);
+                Wire.Send(client.GetStream(), (byte)(member == null ? NetworkSessionJoinError.SessionNotFound + 1 : 0), null);
+                if (member != null) member.Client = client;
+                return member;
+            }
+        }
+
         void Broadcast(byte type, Action<BinaryWriter> body)
         {
             foreach (Member member in members)
             {
+                if (member.Client == null) continue;
                 try { Wire.Send(member.Client.GetStream(), type, body); }
                 catch (Exception) { }
             }
