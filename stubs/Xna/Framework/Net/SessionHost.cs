@@ -113,23 +113,12 @@ namespace Microsoft.Xna.Framework.Net
         public int Port { get; private set; }
 
         public SessionHost(int maxGamers, int privateGamerSlots, NetworkSessionProperties properties)
-        {
-            this.maxGamers = maxGamers;
-            this.privateGamerSlots = privateGamerSlots;
-            this.properties = properties;
-            for (Port = Wire.BasePort; ; Port++)
-            {
-                if (Port >= Wire.BasePort + Wire.PortCount) throw new InvalidOperationException("No free port for a session.");
-                listener = new TcpListener(Wire.Address, Port);
-                try { listener.Start(); break; }
-                catch (SocketException) { }
-            }
-            new Thread(Accept) { IsBackground = true }.Start();
-        }
+            : this(-1, maxGamers, privateGamerSlots, properties, 0, false, false, new Member[0]) { }
 
-        // Takes over a session whose host went with its game: the same port, state and properties, and
-        // the remaining gamers, each of them back once its game joins again. The owner is the new host's
-        // gamer. A gamer whose game has not joined again within two seconds has left.
+        // Listens on the first free port of the range, or, given a port, takes over a session whose host
+        // went with its game: the same port, state and properties, and the remaining gamers, each of them
+        // back once its game joins again. The owner is the new host's gamer. A remaining gamer whose game
+        // has not joined again within two seconds has left.
         public SessionHost(int port, int maxGamers, int privateGamerSlots, NetworkSessionProperties properties,
             int ownerId, bool playing, bool allowHostMigration, IEnumerable<Member> remaining)
         {
@@ -144,10 +133,15 @@ namespace Microsoft.Xna.Framework.Net
                 members.Add(new Member { Id = member.Id, Gamertag = member.Gamertag, IsReady = member.IsReady });
                 nextId = Math.Max(nextId, member.Id + 1);
             }
-            Port = port;
-            listener = new TcpListener(Wire.Address, port);
-            listener.Start();
+            for (Port = port < 0 ? Wire.BasePort : port; ; Port++)
+            {
+                if (Port >= Wire.BasePort + Wire.PortCount) throw new InvalidOperationException("No free port for a session.");
+                listener = new TcpListener(Wire.Address, Port);
+                try { listener.Start(); break; }
+                catch (SocketException) { if (port >= 0) throw; }
+            }
             new Thread(Accept) { IsBackground = true }.Start();
+            if (members.Count == 0) return;
             new Thread(() =>
             {
                 Thread.Sleep(2000);
