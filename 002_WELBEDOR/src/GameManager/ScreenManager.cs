@@ -291,6 +291,8 @@ namespace WELBEDOR.GameManager
                 fadeElapsed = fadeDuration;
             }
 
+            // A duration of zero counts as a fade that has already finished.
+            float fadeRatio = fadeDuration > 0 ? fadeElapsed / fadeDuration : 1.0f;
 
             // フェードの状態で処理
             switch (fadeScreenType)
@@ -299,7 +301,7 @@ namespace WELBEDOR.GameManager
                 case FadeScreenType.In:
 
                     //アルファ値計算
-                    fadeAlphaValue = 1.0f - (float)fadeElapsed / (float)fadeDuration;
+                    fadeAlphaValue = 1.0f - fadeRatio;
 
                     if (fadeAlphaValue <= 0.0f)
                     {
@@ -312,7 +314,7 @@ namespace WELBEDOR.GameManager
                 case FadeScreenType.Out:
 
                     //アルファ値計算
-                    fadeAlphaValue = (float)fadeElapsed / (float)fadeDuration;
+                    fadeAlphaValue = fadeRatio;
 
                     if (fadeAlphaValue >= 1.0f)
                     {
