@@ -755,11 +755,10 @@ namespace WELBEDOR.GameScreen
             TimeSpan leftDuration = handModelLeft.Model.Takes["Take 001"].Duration;
             TimeSpan rightDuration = handModelRight.Model.Takes["Take 001"].Duration;
 
-            // Milliseconds is only the millisecond component (0-999), not TotalMilliseconds, so a
-            // take of 1.5 s gives 499 here; the minus one keeps the target just inside the take's
-            // end.
-            float mLeftDuration = leftDuration.Milliseconds - 1;
-            float mRightDuration = rightDuration.Milliseconds - 1;
+            // The whole take length in milliseconds is used; the minus one keeps the target just
+            // inside the take's end.
+            float mLeftDuration = (float)leftDuration.TotalMilliseconds - 1;
+            float mRightDuration = (float)rightDuration.TotalMilliseconds - 1;
 
             //(時間 × 値)でtargetのキー数を決める
             targetLeftKeyframe = TimeSpan.FromMilliseconds(mLeftDuration * leftTriggerValue);
