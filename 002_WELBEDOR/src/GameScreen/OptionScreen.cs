@@ -106,6 +106,10 @@ namespace WELBEDOR.GameScreen
         bool isSave;
         bool isNoSaveContinue;
 
+        //変更前の設定
+        bool prevVibration;
+        int prevVoiceType;
+
         string[] noSelectStorageButtonsJa = new string[]{ "はい", "いいえ" };
         string[] noSelectStorageButtonsEn = new string[] { "Yes", "No" };
 
@@ -196,11 +200,12 @@ namespace WELBEDOR.GameScreen
             int? select = null;
             select = Guide.EndShowMessageBox(result);
             // A null result (the box was dismissed) is treated the same as index 1, "No". Both
-            // invert the stored vibration flag and drop the pending save.
+            // restore the stored settings and drop the pending save.
             if (!select.HasValue || select == 1)
             {
-                //いいえが選択されたら振動フラグをもとに戻す
-                Profile.IsVibration = !Profile.IsVibration;
+                //いいえが選択されたら振動フラグと声をもとに戻す
+                Profile.IsVibration = prevVibration;
+                Profile.VoiceType = prevVoiceType;
                 // With isBeginSave false and the guide closed, nothing here prompts again until
                 // cancel sets up a new save.
                 isBeginSave = false;
@@ -426,11 +431,12 @@ namespace WELBEDOR.GameScreen
                     else if (storageManager.IsSaveError() == true ||
                         storageManager.IsDisconnect() == true)
                     {
-                        // Clearing isBeginSave ends the polling. The stored vibration flag is
-                        // inverted as in the "No" path.
+                        // Clearing isBeginSave ends the polling. The stored settings are
+                        // restored as in the "No" path.
                         isBeginSave = false;
-                        //振動フラグをもとに戻す
-                        Profile.IsVibration = !Profile.IsVibration;
+                        //振動フラグと声をもとに戻す
+                        Profile.IsVibration = prevVibration;
+                        Profile.VoiceType = prevVoiceType;
 
                         // 多言語対応
                         if (LocalizeManager.GetTwoLetterISOLanguageName() == "ja")
@@ -522,6 +528,9 @@ namespace WELBEDOR.GameScreen
                         isChangeConfig = true;
                     if (voiceIndex != Profile.VoiceType)
                         isChangeConfig = true;
+
+                    prevVibration = Profile.IsVibration;
+                    prevVoiceType = Profile.VoiceType;
 
                     Profile.IsVibration = isVibration;
                     Profile.VoiceType = voiceIndex;
