@@ -329,7 +329,7 @@ namespace WELBEDOR.GameUtility
 		{
 			// フェードアウト処理。
 			float alphaValue = this.CalculateAlphaValue( 0f, 255f, slideOutTime, gameTime );
-			this.alpha += alphaValue;
+			this.alpha -= alphaValue;
 			if ( this.alpha <= 0f )
 			{
 				// 表示完了。
