@@ -105,7 +105,7 @@ namespace WELBEDOR.GameUtility
             // 星画像を読みこむ
             winMarkSprite.Texture = content.Load<Texture2D>( "Game2DTexture\\WinIcon_Normal" );
 
-            // The list is created only here. RegistAnimation appends to it and never clears it.
+            // The list is created only here. RegistAnimation clears it and then fills it.
             iconState = new System.Collections.Generic.List<IconState>();
         }
 
@@ -128,13 +128,14 @@ namespace WELBEDOR.GameUtility
         {
             this.position = position;
             this.drawCount = drawCount;
-            // Playback restarts at the first entry of the list, which includes any icons added by
-            // earlier calls.
+            // Playback restarts at the first entry of the list, which holds only the icons of
+            // this call.
             iconIndex = 0;
             IsFinish = false;
             isActive = true;
             winMarkSprite.AlphaState = AlphaState.FadeIn;
 
+            iconState.Clear();
             for( int i = 0; i < drawCount; ++i )
             {
                 iconState.Add( new IconState() );
