@@ -239,6 +239,11 @@ namespace WELBEDOR.GameUtility
             if (isActive)
             {
                 isFadeOut = true;
+                if (isFadeIn)
+                {
+                    isFadeIn = false;
+                    timeCounter = TimeSpan.Zero;
+                }
                 for (int i = 0; i < iconState.Length; i++)
                 {
                     iconState[i].backImageAlpha = 0.0f;
@@ -400,7 +405,7 @@ namespace WELBEDOR.GameUtility
 
         public override void Update(GameTime gameTime, Matrix view, Matrix projection)
         {
-            // Fade-out wins over fade-in: while isFadeOut is set, the fade-in is frozen.
+            // Fade-out wins over fade-in: StopIconAnimation cancels any running fade-in.
             if (!isFadeOut)
             {
                 if (isFadeIn)
