@@ -127,9 +127,10 @@ namespace WELBEDOR.GameUtility
         /// </summary>
         public void RegistAnimation(Vector2 position, Vector2 movePosition, int leftOrder, int totalPlayer)
         {
-            // Reinitializing resets alpha to 0 so the banner can be played again. IsFinish is not
-            // cleared here.
+            // Reinitializing resets alpha to 0 so the banner can be played again. IsFinish is
+            // cleared here as well.
             Initialize();
+            IsFinish = false;
 
             registPosition = position;
             this.movePosition = movePosition;
