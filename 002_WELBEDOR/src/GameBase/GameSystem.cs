@@ -1055,10 +1055,10 @@ namespace WELBEDOR.GameBase
                 TimeSpan rightHandTotalKeyFrame = playerModelRight.Takes["Take 001"].Duration;
 
                 // Trigger values from 0 to 1 scale along the take. Taking 1 ms off keeps a fully
-                // pressed trigger just short of the take's end. For example, a 500 ms component
-                // with a 0.5 trigger gives a target of 249.5 ms.
-                float leftHandTotalMillisecond = leftHandTotalKeyFrame.Milliseconds - 1;
-                float rightHandTotalMillisecond = rightHandTotalKeyFrame.Milliseconds - 1;
+                // pressed trigger just short of the take's end. For example, a 500 ms take with a
+                // 0.5 trigger gives a target of 249.5 ms.
+                float leftHandTotalMillisecond = (float)leftHandTotalKeyFrame.TotalMilliseconds - 1;
+                float rightHandTotalMillisecond = (float)rightHandTotalKeyFrame.TotalMilliseconds - 1;
 
                 playerStatus[number].LeftHand.targetKeyFrame = TimeSpan.FromMilliseconds(leftHandTotalMillisecond * leftTriggerValue);
                 playerStatus[number].RightHand.targetKeyFrame = TimeSpan.FromMilliseconds(rightHandTotalMillisecond * rightTriggerValue);

@@ -631,10 +631,10 @@ namespace WELBEDOR.GameScreen
             // Both hand models must contain a take named "Take 001".
             TimeSpan durationLeft = handModelLeft.Model.Takes["Take 001"].Duration;
             TimeSpan durationRight = handModelRight.Model.Takes["Take 001"].Duration;
-            // The top of the trigger range, taken from the milliseconds part of the duration; for
-            // example, 500 ms with a trigger at 0.5 gives a target of 499 * 0.5 = 249.5 ms.
-            float maxFrameLeft = durationLeft.Milliseconds - 1;
-            float maxFrameRight = durationRight.Milliseconds - 1;
+            // The top of the trigger range, taken from the whole take length; for example, 500 ms
+            // with a trigger at 0.5 gives a target of 499 * 0.5 = 249.5 ms.
+            float maxFrameLeft = (float)durationLeft.TotalMilliseconds - 1;
+            float maxFrameRight = (float)durationRight.TotalMilliseconds - 1;
 
             targetLeftKeyframe = TimeSpan.FromMilliseconds(maxFrameLeft * leftTriggerValue);
             targetRightKeyframe = TimeSpan.FromMilliseconds(maxFrameRight * rightTriggerValue);
