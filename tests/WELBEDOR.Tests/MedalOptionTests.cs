@@ -154,13 +154,14 @@ namespace WELBEDOR.Tests
 
         /// <summary>
         /// With no storage device the save asks to go on unsaved: "No" undoes the change in Profile (the
-        /// amenity flags; the vibration flag turned back) and stays on the screen; cancelling again asks
-        /// again, and "Yes" leaves with the change kept and nothing saved.
+        /// amenity flags; the vibration flag and the voice as they were) and stays on the screen; cancelling
+        /// again asks again, and "Yes" leaves with the change kept and nothing saved.
         /// </summary>
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void ADeclinedSaveWithNoDeviceIsUndoneAndTheScreenStays(bool medals)
+        [InlineData("medals")]
+        [InlineData("vibration")]
+        [InlineData("voice")]
+        public void ADeclinedSaveWithNoDeviceIsUndoneAndTheScreenStays(string change)
         {
             string folder = Path.Combine(Path.GetTempPath(), "welbedor-test-" + Guid.NewGuid().ToString("N"));
             using (GameDriver game = new GameDriver(trialLifted: true, storageFolder: folder))
@@ -171,7 +172,7 @@ namespace WELBEDOR.Tests
                 game.PressUntil("A", () => game.Find<ModeSelectScreen>() != null, "mode select");
                 Profile.Medal[12] = 5;
                 Func<bool> changed;
-                if (medals)
+                if (change == "medals")
                 {
                     OpenMode<BrowseMedalScreen>(game, "Right", 4);
                     game.Frames(30);
@@ -180,12 +181,22 @@ namespace WELBEDOR.Tests
                     game.Type("A", 30);
                     changed = () => Profile.IsEnableAmenity[12];
                 }
-                else
+                else if (change == "vibration")
                 {
                     OpenMode<OptionScreen>(game, "Right", 5);
                     game.Frames(30);
                     game.Type("X", 30);
                     changed = () => !Profile.IsVibration;
+                }
+                else
+                {
+                    // only the voice changed: the vibration flag must stay as it was
+                    OpenMode<OptionScreen>(game, "Right", 5);
+                    game.Frames(30);
+                    int voice = Profile.VoiceType;
+                    bool vibration = Profile.IsVibration;
+                    game.Type("Down", 30);
+                    changed = () => Profile.VoiceType != voice || Profile.IsVibration != vibration;
                 }
 
                 game.Type("B");
