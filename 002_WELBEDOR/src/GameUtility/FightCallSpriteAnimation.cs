@@ -49,7 +49,7 @@ namespace WELBEDOR.GameUtility
         /// <summary>
         /// 文字を表示するスプライト
         /// </summary>
-        SpriteStatus gameStart;
+        SpriteStatus fightCall;
 
         /// <summary>
         /// 待機の経過時間
@@ -73,8 +73,8 @@ namespace WELBEDOR.GameUtility
         /// <param name="content">コンテンツ</param>
 		public override void LoadContent(ScreenManager screenManager, ContentManager content)
 		{
-            gameStart = new SpriteStatus();
-            gameStart.Texture = content.Load<Texture2D>(LocalizeManager.GetLocalizeAssetName("Game2DTexture\\FightCall", content));
+            fightCall = new SpriteStatus();
+            fightCall.Texture = content.Load<Texture2D>(LocalizeManager.GetLocalizeAssetName("Game2DTexture\\FightCall", content));
 			
 			base.LoadContent(screenManager, content);
 		}
@@ -82,16 +82,16 @@ namespace WELBEDOR.GameUtility
         public override void Initialize()
         {
             // 中央に
-            gameStart.Origin = new Vector2(gameStart.Texture.Width / 2f, gameStart.Texture.Height / 2f);
-            gameStart.Position = drawPosition;
+            fightCall.Origin = new Vector2(fightCall.Texture.Width / 2f, fightCall.Texture.Height / 2f);
+            fightCall.Position = drawPosition;
 
             // 色とスケール値は最初から設定しておく
-            gameStart.Scale = startScale;
-            gameStart.Alpha = 0;
+            fightCall.Scale = startScale;
+            fightCall.Alpha = 0;
 
             // FadeIn状態にして、更新
-            gameStart.AlphaState = AlphaState.FadeIn;
-            gameStart.Update();
+            fightCall.AlphaState = AlphaState.FadeIn;
+            fightCall.Update();
 
             // アニメーションする前に経過時間を消しておく
             idleElapseTime = TimeSpan.Zero;
@@ -106,10 +106,10 @@ namespace WELBEDOR.GameUtility
 
         public override void Dispose()
         {
-            if (gameStart != null)
+            if (fightCall != null)
             {
-                gameStart.Dispose();
-                gameStart = null;
+                fightCall.Dispose();
+                fightCall = null;
             }
 
             base.Dispose();
@@ -133,46 +133,46 @@ namespace WELBEDOR.GameUtility
                 float ms = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
                 // FadeIn状態であれば、文字のスケール値を小さくして、フェードイン状態にしていく
-                if (gameStart.AlphaState == AlphaState.FadeIn)
+                if (fightCall.AlphaState == AlphaState.FadeIn)
                 {
                     // 不透明度の計算 ここから
                     float addAlphaValue = 255f / (float)fadeInTime.TotalMilliseconds;
-                    gameStart.Alpha += addAlphaValue * ms;
-                    if (gameStart.Alpha >= 255)
+                    fightCall.Alpha += addAlphaValue * ms;
+                    if (fightCall.Alpha >= 255)
                     {
-                        gameStart.Alpha = 255;
+                        fightCall.Alpha = 255;
                     }
                     // ここまで
 
                     // スケール値の計算 ここから
                     float addScaleValue = -1.5f / (float)changeScaleTime.TotalMilliseconds;
-                    gameStart.Scale += addScaleValue * ms;
-                    if (gameStart.Scale <= endScale)
+                    fightCall.Scale += addScaleValue * ms;
+                    if (fightCall.Scale <= endScale)
                     {
-                        gameStart.Scale = endScale;
+                        fightCall.Scale = endScale;
 
                         // 文字が最小サイズになったら、Idle状態にして、しばらく
                         // 待機した後、フェードアウトに入る
-                        gameStart.AlphaState = AlphaState.Idle;
+                        fightCall.AlphaState = AlphaState.Idle;
                     }
                     // ここまで
                 }
-                else if (gameStart.AlphaState == AlphaState.Idle)
+                else if (fightCall.AlphaState == AlphaState.Idle)
                 {
                     idleElapseTime += gameTime.ElapsedGameTime;
                     // Holds for 700 ms at full size, then fades out over 400 ms.
                     if (idleElapseTime >= idleTime)
                     {
-                        gameStart.AlphaState = AlphaState.FadeOut;
+                        fightCall.AlphaState = AlphaState.FadeOut;
                     }
                 }
-                else if (gameStart.AlphaState == AlphaState.FadeOut)
+                else if (fightCall.AlphaState == AlphaState.FadeOut)
                 {
                     float addAlphaValue = -255f / (float)fadeOutTime.TotalMilliseconds;
-                    gameStart.Alpha += addAlphaValue * ms;
-                    if (gameStart.Alpha <= 0)
+                    fightCall.Alpha += addAlphaValue * ms;
+                    if (fightCall.Alpha <= 0)
                     {
-                        gameStart.Alpha = 0;
+                        fightCall.Alpha = 0;
 
                         IsFinish = true;
 
@@ -182,7 +182,7 @@ namespace WELBEDOR.GameUtility
                 }
 
                 // 設定した値からスプライトを更新
-                gameStart.Update();
+                fightCall.Update();
             }
 
             base.Update(gameTime);
@@ -194,7 +194,7 @@ namespace WELBEDOR.GameUtility
             {
                 SpriteBatch spriteBatch = screenManager.SpriteBatch;
                 spriteBatch.Begin();
-                gameStart.Draw(spriteBatch);
+                fightCall.Draw(spriteBatch);
                 spriteBatch.End();
 
                 SpriteBatchHelper.Restore(screenManager.GraphicsDevice);
