@@ -383,12 +383,10 @@ namespace WELBEDOR.GameUtility
         /// <param name="type">表示する文字の状態</param>
         public void Initialize(RankUpSpriteAnimation.RankUpType type)
         {
-            Vector2 imageOrigin = Vector2.Zero;
             // Rotation and scaling of the banner pivot on the centre of the 256x512 region.
-            imageOrigin = new Vector2(backImageSourceRect.Width / 2f,
-                backImageSourceRect.Height / 2f);
             // 読み込んだデータから設定する
-            backImageSprite.Origin = imageOrigin;
+            backImageSprite.Origin = new Vector2(backImageSourceRect.Width / 2f,
+                backImageSourceRect.Height / 2f);
 
             backImageSprite.Alpha = 0;
             backImageSprite.Rotate = 0;
@@ -416,11 +414,11 @@ namespace WELBEDOR.GameUtility
             {
                 if (type == RankUpType.Up)
                 {
-                    stringShowCount = 2;
+                    stringShowCount = normalShowCount;
                 }
                 else if (type == RankUpType.Master)
                 {
-                    stringShowCount = 4;
+                    stringShowCount = masterShowCount;
                 }
 
                 stringPosition = new Vector2[stringShowCount];
@@ -442,11 +440,11 @@ namespace WELBEDOR.GameUtility
             {
                 if (type == RankUpType.Up)
                 {
-                    stringShowCount = 1;
+                    stringShowCount = normalShowCount_en;
                 }
                 else if (type == RankUpType.Master)
                 {
-                    stringShowCount = 1;
+                    stringShowCount = masterShowCount_en;
                 }
 
                 stringPosition = new Vector2[stringShowCount];
@@ -466,7 +464,7 @@ namespace WELBEDOR.GameUtility
             for (int i = 0; i < stringShowCount; ++i)
             {
                 // Every tile starts invisible at 5x and shrinks to 1x in ShowString.
-                stringScale[i] = 5;
+                stringScale[i] = maxScale;
                 stringAlpha[i] = 0;
             }
 
@@ -583,7 +581,7 @@ namespace WELBEDOR.GameUtility
 
                 // Two passes are run; the shake tables have exactly two entries, indexed by
                 // shakeCount.
-                if (shakeCount >= 2)
+                if (shakeCount >= maxShakeCount)
                 {
                     scene = AnimationScene.ShowString;
                 }

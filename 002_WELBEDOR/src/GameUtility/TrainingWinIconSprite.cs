@@ -44,9 +44,8 @@ namespace WELBEDOR.GameUtility
 			{
 				this.sizeType = sizeType;
 				this.Enable = false;
-				// This starts at 3, the same as maxScale, so each icon shrinks from three times
-				// its size.
-				this.Scale = 3;
+				// Each icon shrinks from three times its size.
+				this.Scale = maxScale;
 				this.Alpha = 0;
 			}
 		}
@@ -159,9 +158,9 @@ namespace WELBEDOR.GameUtility
 					iconState[ iconIndex ].Alpha = 255;
 				}
 				//アイコンの縮小処理
-				float tmp = 2.0f / (float)scalingDownTime.TotalMilliseconds;
+				float scaleRate = 2.0f / (float)scalingDownTime.TotalMilliseconds;
 
-				iconState[ iconIndex ].Scale -= tmp * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+				iconState[ iconIndex ].Scale -= scaleRate * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
 				// Only one icon animates at a time. The next one starts only after this one
 				// reaches normal size, and the sound plays once per icon.
@@ -206,7 +205,6 @@ namespace WELBEDOR.GameUtility
 
 		public override void Draw( GameTime gameTime, WELBEDOR.GameManager.ScreenManager screenManager )
 		{
-			int tmp = 0;
 			SpriteBatch spriteBatch = screenManager.SpriteBatch;
 
 			spriteBatch.Begin();
@@ -224,9 +222,8 @@ namespace WELBEDOR.GameUtility
 				// (1) reads x 128. Reordering SizeState swaps the images.
 				sourceRect.X = this.sourceRect.Width * (int)iconState[ num ].sizeType;
 
-				tmp = width * num;
 				Vector2 position = this.position;
-				position.X = position.X + tmp;
+				position.X = position.X + width * num;
 
 				winMarkSprite.Alpha = iconState[ num ].Alpha;
 				winMarkSprite.Scale = iconState[ num ].Scale;
