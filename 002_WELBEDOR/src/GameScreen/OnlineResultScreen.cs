@@ -482,9 +482,7 @@ namespace WELBEDOR.GameScreen
         /// </summary>
         void NoSelectStorageEventHandler(IAsyncResult result)
         {
-            int? guideResult;
-
-            guideResult = Guide.EndShowMessageBox(result);
+            int? guideResult = Guide.EndShowMessageBox(result);
 
             if (guideResult == null || guideResult == 1)
             {

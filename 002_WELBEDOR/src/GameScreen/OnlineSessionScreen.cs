@@ -691,7 +691,6 @@ namespace WELBEDOR.GameScreen
 		public override void Draw(GameTime gameTime)
 		{
 			SpriteBatch			spriteBatch = ScreenManager.SpriteBatch;
-			SpriteFont			font = ScreenManager.DebugFont;
 
 			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
 
