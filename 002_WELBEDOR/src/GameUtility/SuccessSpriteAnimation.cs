@@ -157,7 +157,7 @@ namespace WELBEDOR.GameUtility
             }
         }
 
-        private void UpdateIppon(GameTime gameTime)
+        private void UpdateSuccess(GameTime gameTime)
         {
             if (isActive)
             {
@@ -200,7 +200,7 @@ namespace WELBEDOR.GameUtility
 
         public override void Update(GameTime gameTime)
         {
-            UpdateIppon(gameTime);
+            UpdateSuccess(gameTime);
             base.Update(gameTime);
         }
 

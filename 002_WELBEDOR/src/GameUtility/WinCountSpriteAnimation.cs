@@ -111,24 +111,23 @@ namespace WELBEDOR.GameUtility
         /// </summary>
         private void DrawCountUpdate()
         {
-            int digit = 0;
+            int remaining = 0;
             int digitNum = 0;
-            int i = 1;
+            int divisor = 1;
             do
             {
-                int number = (drawCount / i) % 10;
-                drawWinCount[digitNum] = number;
-                i *= 10;
-                digit = drawCount / i;
+                drawWinCount[digitNum] = (drawCount / divisor) % 10;
+                divisor *= 10;
+                remaining = drawCount / divisor;
                 digitNum++;
 
                 // Stops at the array length so counts above 999 cannot index past drawWinCount.
                 if (digitNum >= maxDigit)
                 {
-                    digit = 0;
+                    remaining = 0;
                 }
             } 
-            while (digit != 0);
+            while (remaining != 0);
         }
 
         private void UpdatePopup(GameTime gameTime)
@@ -211,7 +210,7 @@ namespace WELBEDOR.GameUtility
 
             // Draws right to left from numberPosition, 60 px per digit, and stops once the higher
             // digits of drawCount are all zero, so leading zeros never show.
-            int digit = 1;
+            int divisor = 1;
             for (int i = 0; i < maxDigit; i++)
             {
                 Vector2 vec = numberPosition;
@@ -234,9 +233,9 @@ namespace WELBEDOR.GameUtility
                 rect.X += numberSourceRect.Width * drawWinCount[i];
                 numberStatus.Draw(spriteBatch, rect);
 
-                digit *= 10;
+                divisor *= 10;
 
-                if (drawCount / digit == 0)
+                if (drawCount / divisor == 0)
                 {
                     break;
                 }
