@@ -154,8 +154,8 @@ namespace WELBEDOR
         /// </summary>
         /// <param name="fadeType">起動するフェードの種類</param>
         /// <param name="color">フェードのカラー</param>
-        /// <param name="duration">演出時間</param>
-        public void RegistEffect(FadeType fadeType, Color color, System.TimeSpan duration)
+        /// <param name="second">演出時間</param>
+        public void RegistEffect(FadeType fadeType, Color color, System.TimeSpan second)
         {
             if (fadeType == FadeType.In)
             {
@@ -174,7 +174,7 @@ namespace WELBEDOR
             this.color = color;
             // Alpha change per millisecond. For example, 250 ms gives 1.02 per ms. A zero TimeSpan
             // gives infinity, which finishes the fade on the first update.
-            this.fadeSpacing = 255 / duration.TotalMilliseconds;
+            this.fadeSpacing = 255 / second.TotalMilliseconds;
         }
 
         /// <summary>

@@ -2440,7 +2440,7 @@ namespace WELBEDOR.GameBase
         {
             // Model part order matters here. Part 0 gets the hand textures and every later part
             // gets the wrist textures.
-            int partIndex = 0;
+            int type = 0;
 
             foreach (SkinModelPart entry in model.ModelParts)
             {
@@ -2469,7 +2469,7 @@ namespace WELBEDOR.GameBase
                         entry.Effect.World = parameter[i].World;
                         entry.Effect.Alpha = parameter[i].Alpha;
                         entry.Effect.SkinTexture = parameter[i].SkinTexture;
-                        if (partIndex == 0)
+                        if (type == 0)
                         {
                             entry.Effect.DiffuseTexture = parameter[i].Textures.HandDiffuseMap;
                             entry.Effect.SpecularTexture = parameter[i].Textures.HandSpecularMap;
@@ -2487,7 +2487,7 @@ namespace WELBEDOR.GameBase
                 }
                 entry.Effect.CurrentTechnique.Passes[0].End();
                 entry.Effect.End();
-                partIndex++;
+                type++;
             }
 
             // The skin texture is removed from vertex texture slot 0 so it is not still bound for

@@ -447,6 +447,7 @@ namespace WELBEDOR.GameManager
                 if (opeMode == OpeMode.None || opeMode == OpeMode.Loaded)
                 {
                     opeMode = OpeMode.Saving;
+                    storeData = null;
                     // A copy is taken here, so the caller may change its arrays afterwards; medal
                     // and isEnableAmenity must each have at least maxMedalNumber elements.
                     storeData = new StoreData(

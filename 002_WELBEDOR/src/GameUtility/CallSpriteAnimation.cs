@@ -390,8 +390,9 @@ namespace WELBEDOR.GameUtility
                 }
                 call[index].Position += incrementVector * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
-                float scaleIncrement = (mostBigScale - bigScale) / (float)firstMoveTime.TotalMilliseconds;
-                call[index].Scale += scaleIncrement * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+                float increment2;
+                increment2 = (mostBigScale - bigScale) / (float)firstMoveTime.TotalMilliseconds;
+                call[index].Scale += increment2 * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (call[index].Scale >= mostBigScale)
                 {
                     call[index].Position = halfPosition[index];
@@ -407,8 +408,9 @@ namespace WELBEDOR.GameUtility
                 incrementVector = (movePosition - halfPosition[index]) / (float)moveTime.TotalMilliseconds;
                 call[index].Position += incrementVector * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
-                float scaleIncrement = (normalScale - mostBigScale) / (float)moveTime.TotalMilliseconds;
-                call[index].Scale += scaleIncrement * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+                float increment2;
+                increment2 = (normalScale - mostBigScale) / (float)moveTime.TotalMilliseconds;
+                call[index].Scale += increment2 * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
                 if (call[index].Scale <= normalScale)
                 {
                     call[index].Scale = normalScale;

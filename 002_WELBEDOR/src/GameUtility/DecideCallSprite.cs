@@ -30,7 +30,7 @@ namespace WELBEDOR.GameUtility
     /// Frame count of the cut-line strip; with width 0.1 per frame, 10 frames span the full texture
     /// width.
     /// </summary>
-    const int cutLineMaxFrame = 10;
+    const int culLineMaxFrame = 10;
     const float backRotateValue = 30.0f;
 
     readonly Vector2 backSourceSize   =  new Vector2( 1.0f, 1.0f );
@@ -414,7 +414,7 @@ namespace WELBEDOR.GameUtility
       {
         cutLineFrame++;
         timeCounter = TimeSpan.Zero;
-        if ( cutLineFrame >= cutLineMaxFrame )
+        if ( cutLineFrame >= culLineMaxFrame )
         {
           scene   = AnimationScene.Slide;
           lineData.isShow = false;

@@ -311,7 +311,7 @@ namespace WELBEDOR.GameUtility
         {
             // Find the local gamer's index in AllGamers, then number the seats from there so the
             // local player is always seat 0.
-            int gamerIndex = 0;
+            int serverNumber = 0;
 
             // ローカルプレイヤーがサーバーの何番目にいるのかを見つけ出す
             // ホストであればローカルプレイヤーが0になっている
@@ -321,7 +321,7 @@ namespace WELBEDOR.GameUtility
                 // Gamertags are compared, so this assumes they are unique within the session.
                 if (NetworkHelper.NetworkSession.AllGamers[i].Gamertag == NetworkHelper.NetworkSession.LocalGamers[0].Gamertag)
                 {
-                    gamerIndex = i;
+                    serverNumber = i;
                 }
             }
             
@@ -331,14 +331,14 @@ namespace WELBEDOR.GameUtility
             for (int gameAssignNumber = 0; gameAssignNumber < GameRule.PlayerNumber; gameAssignNumber++)
             {
                 // プレイヤーの変更
-                PlayerInfo info = NetworkHelper.NetworkSession.AllGamers[gamerIndex].Tag as PlayerInfo;
+                PlayerInfo info = NetworkHelper.NetworkSession.AllGamers[serverNumber].Tag as PlayerInfo;
                 info.GameAssignNumber = gameAssignNumber;
 
-                gamerIndex++;
+                serverNumber++;
                 // Wrap back to the first gamer after the last one.
-                if (gamerIndex >= NetworkHelper.NetworkSession.AllGamers.Count)
+                if (serverNumber >= NetworkHelper.NetworkSession.AllGamers.Count)
                 {
-                    gamerIndex = 0;
+                    serverNumber = 0;
                 }
             }
         }

@@ -157,7 +157,7 @@ namespace WELBEDOR.GameUtility
             }
         }
 
-        private void UpdateSuccess(GameTime gameTime)
+        private void UpdateIppon(GameTime gameTime)
         {
             if (isActive)
             {
@@ -200,7 +200,7 @@ namespace WELBEDOR.GameUtility
 
         public override void Update(GameTime gameTime)
         {
-            UpdateSuccess(gameTime);
+            UpdateIppon(gameTime);
             base.Update(gameTime);
         }
 

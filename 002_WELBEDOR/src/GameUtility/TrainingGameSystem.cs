@@ -208,25 +208,25 @@ namespace WELBEDOR.GameUtility
         void AiFingerSelect()
         {
             //AIのコンピュータは相手の番号が分からないので逆の番号を入れる。
-            bool isCpuParent = parentNumber == otherNumber;
+            bool isMe = (parentNumber == otherNumber) ? true :false;
 
-            bool isPlayerLeftUp = false, isPlayerRightUp = false;
+            bool isNowLeftSelectNumbrt = false, isNowRightSelectNumber = false;
             // A player finger counts as raised only when the hand has not already won and its
             // trigger value is at least UpCountValue. Hands that have already won are left out.
             if (!playerData[0].IsLeftWin && playerInfo[0].LeftTriggerValue >= UpCountValue)
             {
-                isPlayerLeftUp = true;
+                isNowLeftSelectNumbrt = true;
             }
             if (!playerData[0].IsRightWin && playerInfo[0].RightTriggerValue >= UpCountValue)
             {
-                isPlayerRightUp = true;
+                isNowRightSelectNumber = true;
             }
             bool isLeft = false, isRight = false;
             // aiControl decides the CPU fingers from the called number, what the player is
             // showing, and the training win count. Passing the win count lets later challengers
             // play differently.
-            aiControl.ControlFinger(ref isLeft, ref isRight, playerData[otherNumber].IsRightWin, isCpuParent,
-                turnParameter.SelectedNumber, isPlayerLeftUp, isPlayerRightUp,GameRule.TrainingWinCount);
+            aiControl.ControlFinger(ref isLeft, ref isRight, playerData[otherNumber].IsRightWin, isMe,
+                turnParameter.SelectedNumber, isNowLeftSelectNumbrt, isNowRightSelectNumber,GameRule.TrainingWinCount);
             playerData[otherNumber].IsLeftUp = isLeft;
             if (playerData[otherNumber].IsLeftUp)
             {

@@ -111,23 +111,24 @@ namespace WELBEDOR.GameUtility
         /// </summary>
         private void DrawCountUpdate()
         {
-            int remaining = 0;
+            int digit = 0;
             int digitNum = 0;
-            int divisor = 1;
+            int i = 1;
             do
             {
-                drawWinCount[digitNum] = (drawCount / divisor) % 10;
-                divisor *= 10;
-                remaining = drawCount / divisor;
+                int number = (drawCount / i) % 10;
+                drawWinCount[digitNum] = number;
+                i *= 10;
+                digit = drawCount / i;
                 digitNum++;
 
                 // Stops at the array length so counts above 999 cannot index past drawWinCount.
                 if (digitNum >= maxDigit)
                 {
-                    remaining = 0;
+                    digit = 0;
                 }
             } 
-            while (remaining != 0);
+            while (digit != 0);
         }
 
         private void UpdatePopup(GameTime gameTime)
@@ -210,7 +211,7 @@ namespace WELBEDOR.GameUtility
 
             // Draws right to left from numberPosition, 60 px per digit, and stops once the higher
             // digits of drawCount are all zero, so leading zeros never show.
-            int divisor = 1;
+            int digit = 1;
             for (int i = 0; i < maxDigit; i++)
             {
                 Vector2 vec = numberPosition;
@@ -233,9 +234,9 @@ namespace WELBEDOR.GameUtility
                 rect.X += numberSourceRect.Width * drawWinCount[i];
                 numberStatus.Draw(spriteBatch, rect);
 
-                divisor *= 10;
+                digit *= 10;
 
-                if (drawCount / divisor == 0)
+                if (drawCount / digit == 0)
                 {
                     break;
                 }

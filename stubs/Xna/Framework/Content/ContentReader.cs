@@ -107,9 +107,9 @@ namespace Microsoft.Xna.Framework.Content
             {
                 return found;
             }
-            foreach (Assembly contextAssembly in new[] { assetType.Assembly, typeof(ContentManager).Assembly })
+            foreach (Assembly stand in new[] { assetType.Assembly, typeof(ContentManager).Assembly })
             {
-                foreach (Assembly assembly in AssemblyLoadContext.GetLoadContext(contextAssembly).Assemblies)
+                foreach (Assembly assembly in AssemblyLoadContext.GetLoadContext(stand).Assemblies)
                 {
                     Type type = assembly.GetType(fullName);
                     if (type != null)
