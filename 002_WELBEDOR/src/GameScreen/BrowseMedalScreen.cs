@@ -450,10 +450,10 @@ namespace WELBEDOR.GameScreen
             // its width and half of its height: 64 and 32 pixels.
             Vector2 size = new Vector2(modeTitleSourceRect.Width, modeTitleSourceRect.Height);
             modeTitlePosition = layout.Place(size, 0, 0, Alignment.TopLeft);
-            Vector2 titleOffset = new Vector2(modeTitleSourceRect.Width, modeTitleSourceRect.Height);
-            titleOffset.X *= 0.25f;
-            titleOffset.Y *= 0.5f;
-            modeTitlePosition -= titleOffset;
+            Vector2 haffSize = new Vector2(modeTitleSourceRect.Width, modeTitleSourceRect.Height);
+            haffSize.X *= 0.25f;
+            haffSize.Y *= 0.5f;
+            modeTitlePosition -= haffSize;
 
             //メダルの初期化を行う.
             medalDrawState = new MedalDrawState[maxAmenity];
@@ -620,8 +620,8 @@ namespace WELBEDOR.GameScreen
         /// </summary>
         void HandCameraRotate(GameTime gameTime)
         {
-            float degreesPerMillisecond = maxFadeSin / (float)handCameraRotateTime.TotalMilliseconds;
-            handCameraYDegree = degreesPerMillisecond * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            float degreePerSeconds = maxFadeSin / (float)handCameraRotateTime.TotalMilliseconds;
+            handCameraYDegree = degreePerSeconds * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             handCamera.Rotation(0, MathHelper.ToRadians(handCameraYDegree), 0);
         }
@@ -1296,7 +1296,7 @@ namespace WELBEDOR.GameScreen
         void DrawHandModelToRenderTarget()
         {
             //現在の深度バッファを保存する.
-            DepthStencilBuffer originalDepthStencilBuffer = ScreenManager.GraphicsDevice.DepthStencilBuffer;
+            DepthStencilBuffer renderBuffer = ScreenManager.GraphicsDevice.DepthStencilBuffer;
 
             //モデル描画用にrendertargetの設定.
             ScreenManager.GraphicsDevice.SetRenderTarget(0, renderTarget);
@@ -1322,7 +1322,7 @@ namespace WELBEDOR.GameScreen
 
             // Restoring the depth buffer before releasing the target puts the device back as it
             // was found.
-            ScreenManager.GraphicsDevice.DepthStencilBuffer = originalDepthStencilBuffer;
+            ScreenManager.GraphicsDevice.DepthStencilBuffer = renderBuffer;
             ScreenManager.GraphicsDevice.SetRenderTarget(0, null);
         }
 

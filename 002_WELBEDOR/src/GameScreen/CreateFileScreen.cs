@@ -41,8 +41,8 @@ namespace WELBEDOR.GameScreen
             rect = new Rectangle(
                 ViewportHelper.CenterWidth(ScreenManager.GraphicsDevice, texture.Width),
                 ViewportHelper.CenterHeight(ScreenManager.GraphicsDevice, texture.Height),
-                texture.Width,
-                texture.Height);
+                (int)(texture.Width),
+                (int)(texture.Height));
 
             // A runtime 1x1 texture, not loaded content, so it is disposed separately in
             // UnloadContent.

@@ -101,7 +101,7 @@ namespace WELBEDOR.GameScreen
         /// <summary>
         /// 背景の表示色
         /// </summary>
-        readonly Color backgroundColor = new Color(255, 255, 255, 100);
+        readonly Color backgroundColor = new Color((byte)255, (byte)255, (byte)255, (byte)100);
 
         /// <summary>
         /// ポップアップ表示を終了するまでの時間

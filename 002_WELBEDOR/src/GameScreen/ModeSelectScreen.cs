@@ -305,7 +305,7 @@ namespace WELBEDOR.GameScreen
 
             arrowTexture = content.Load<Texture2D>("Game2DTexture\\mode_selsect_cursor");
             arrowSourceRect = Rectangle.Empty;
-            arrowSourceRect.Width = arrowTexture.Width / maxArrowType;
+            arrowSourceRect.Width = arrowTexture.Width / 2;
             arrowSourceRect.Height = arrowTexture.Height;
             arrowOrigin = new Vector2(arrowSourceRect.Width / 2f, arrowSourceRect.Height / 2f);
 
@@ -354,12 +354,12 @@ namespace WELBEDOR.GameScreen
             CalcModeMessageRect();
 
             modeTitle.Position = layout.Place(Vector2.Zero, 0, 0, Alignment.TopLeft);
-            // A quarter of the width and half of the height, used to pull the title up and to
-            // the left of the top-left corner.
-            Vector2 titleOffset = new Vector2(modeTitleRect.Width, modeTitleRect.Height);
-            titleOffset.X *= 0.25f;
-            titleOffset.Y *= 0.5f;
-            modeTitle.Position -= titleOffset;
+            // Despite the name, this is a quarter of the width and half of the height, used to
+            // pull the title up and to the left of the top-left corner.
+            Vector2 halfSize = new Vector2(modeTitleRect.Width, modeTitleRect.Height);
+            halfSize.X *= 0.25f;
+            halfSize.Y *= 0.5f;
+            modeTitle.Position -= halfSize;
 
             modeMessageDrawPos = modeMessagePosition;
 
@@ -739,12 +739,12 @@ namespace WELBEDOR.GameScreen
 
         private void HandCameraRotate(GameTime gameTime)
         {
-            float degreesPerMillisecond = maxSin / (float)handCameraRotateTime.TotalMilliseconds;
+            float angle = maxSin / (float)handCameraRotateTime.TotalMilliseconds;
 
             // This is assigned, not accumulated, so the angle is only the step for this frame: at
             // 60 fps, 360 / 20000 ms × 16.7 ms ≈ 0.3 degrees. It gives a full turn in 20 s only if
             // Camera.Rotation applies rotations incrementally.
-            handCameraYDegree = degreesPerMillisecond * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            handCameraYDegree = angle * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             handCamera.Rotation(0, MathHelper.ToRadians(handCameraYDegree), 0);
         }
@@ -757,12 +757,12 @@ namespace WELBEDOR.GameScreen
 
             // The whole take length in milliseconds is used; the minus one keeps the target just
             // inside the take's end.
-            float maxFrameLeft = (float)leftDuration.TotalMilliseconds - 1;
-            float maxFrameRight = (float)rightDuration.TotalMilliseconds - 1;
+            float mLeftDuration = (float)leftDuration.TotalMilliseconds - 1;
+            float mRightDuration = (float)rightDuration.TotalMilliseconds - 1;
 
             //(時間 × 値)でtargetのキー数を決める
-            targetLeftKeyframe = TimeSpan.FromMilliseconds(maxFrameLeft * leftTriggerValue);
-            targetRightKeyframe = TimeSpan.FromMilliseconds(maxFrameRight * rightTriggerValue);
+            targetLeftKeyframe = TimeSpan.FromMilliseconds(mLeftDuration * leftTriggerValue);
+            targetRightKeyframe = TimeSpan.FromMilliseconds(mRightDuration * rightTriggerValue);
 
             this.nowLeftKeyframe = UpdateNowKeyframe(gameTime, targetLeftKeyframe, nowLeftKeyframe);
             this.nowRightKeyframe = UpdateNowKeyframe(gameTime, targetRightKeyframe, nowRightKeyframe);

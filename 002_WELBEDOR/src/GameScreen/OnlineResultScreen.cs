@@ -482,7 +482,9 @@ namespace WELBEDOR.GameScreen
         /// </summary>
         void NoSelectStorageEventHandler(IAsyncResult result)
         {
-            int? guideResult = Guide.EndShowMessageBox(result);
+            int? guideResult;
+
+            guideResult = Guide.EndShowMessageBox(result);
 
             if (guideResult == null || guideResult == 1)
             {

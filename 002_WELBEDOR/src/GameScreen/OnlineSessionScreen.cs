@@ -691,6 +691,7 @@ namespace WELBEDOR.GameScreen
 		public override void Draw(GameTime gameTime)
 		{
 			SpriteBatch			spriteBatch = ScreenManager.SpriteBatch;
+			SpriteFont			font = ScreenManager.DebugFont;
 
 			spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
 

@@ -347,8 +347,8 @@ namespace WELBEDOR.GameScreen
 			PlayerInfo data = NetworkHelper.NetworkSession.LocalGamers[0].Tag as PlayerInfo;
 
 			data.Rank = Profile.Rank;
-			data.TotalRecord = Profile.TotalGameCount;
-			data.WinRecord = Profile.TotalWinCount;
+			data.TotalRecord = (int)Profile.TotalGameCount;
+			data.WinRecord = (int)Profile.TotalWinCount;
 			data.HandMotionType = Profile.HandMotionType;
 			data.HandSizeType = Profile.HandSizeType;
 			data.ShakeMotionType = Profile.ShakeMotionType;
@@ -373,8 +373,10 @@ namespace WELBEDOR.GameScreen
 		//指定したセッションの最大人数・privateSlot・プロパティー検索を選び、セッション作成を呼び出す
 		void CreateSession(int maxSessionPlayer, int privateSlot)
 		{
+			int searchNumber = maxSessionPlayer;
+
 			//検索用プロパティーを入れているint型. [0]=2人の部屋か4人の部屋. [1]=ランク帯, [2]=Loser犬かNot loser犬かの確認
-			switch (maxSessionPlayer)
+			switch (searchNumber)
 			{
 				case 2:
 					searchProperties[0] = 2;
@@ -418,14 +420,15 @@ namespace WELBEDOR.GameScreen
 		}
 
 		//非同期コールバックのメソッド
-		private void GetProfileCompleted(IAsyncResult ar)
+		private void AsyncCallback(IAsyncResult ar)
 		{
+			NetworkGamer gamer = (NetworkGamer)ar.AsyncState;
 		}
 
 		//非同期ゲーマーのプロフィールのメソッド
 		private void BeginGetGamerProfile(Gamer gamer)
 		{
-			gamer.BeginGetProfile(new AsyncCallback(GetProfileCompleted), gamer);
+			gamer.BeginGetProfile(new AsyncCallback(AsyncCallback), gamer);
 		}
 
 		/// <summary>
@@ -1097,7 +1100,7 @@ namespace WELBEDOR.GameScreen
 					for (i = 0; i < NetworkHelper.NetworkSession.AllGamers.Count; i++)
 					{
 						PlayerInfo playerData = NetworkHelper.NetworkSession.AllGamers[i].Tag as PlayerInfo;
-						NetworkGamer gamer = NetworkHelper.NetworkSession.AllGamers[i];
+						NetworkGamer gamer = NetworkHelper.NetworkSession.AllGamers[i] as NetworkGamer;
 
 						//ランクの表示場所を指定.  4人用セッションの場合
 						if (GameRule.PlayerMax == 4)
@@ -1123,24 +1126,24 @@ namespace WELBEDOR.GameScreen
 
 				// Each icon shown moves the next one 0.1 further along from the bottom-right
 				// corner, so hidden icons leave no gap.
-				float iconMargin = 0.1f;
+				float iconSize = 0.1f;
 
 				//セッションにいるゲーマーが最大人数未満かつ、ホストだった場合、Inviteを出す
 				if (NetworkHelper.NetworkSession.AllGamers.Count < NetworkHelper.NetworkSession.MaxGamers && NetworkHelper.NetworkSession.IsHost == true)
 				{
-					buttonIcon.DrawIcon(spriteBatch, ButtonIconSprite.ButtonIcon.Invite, iconMargin, 0.0f, Alignment.BottomRight);
-					iconMargin += 0.1f;
+					buttonIcon.DrawIcon(spriteBatch, ButtonIconSprite.ButtonIcon.Invite, iconSize, 0.0f, Alignment.BottomRight);
+					iconSize += 0.1f;
 				}
 
 				//Removeはホストだろうがプレーヤーだろうが表示する
-				buttonIcon.DrawIcon(spriteBatch, ButtonIconSprite.ButtonIcon.RemoveRoom, iconMargin, 0.0f, Alignment.BottomRight);
-				iconMargin += 0.1f;
+				buttonIcon.DrawIcon(spriteBatch, ButtonIconSprite.ButtonIcon.RemoveRoom, iconSize, 0.0f, Alignment.BottomRight);
+				iconSize += 0.1f;
 
 				//今みているプレーヤーがホストで２人以上プレーヤーがいる場合
 				if (NetworkHelper.NetworkSession.LocalGamers[0].IsHost &&NetworkHelper.NetworkSession.AllGamers.Count >= 2&& NetworkHelper.NetworkSession.IsEveryoneReady)
 				{
 					//全員がisReadyだった場合、ホストがSTARTを表示する
-					buttonIcon.DrawIcon(spriteBatch, ButtonIconSprite.ButtonIcon.Start, iconMargin, 0.0f, Alignment.BottomRight);
+					buttonIcon.DrawIcon(spriteBatch, ButtonIconSprite.ButtonIcon.Start, iconSize, 0.0f, Alignment.BottomRight);
 				}
 			}
 		}

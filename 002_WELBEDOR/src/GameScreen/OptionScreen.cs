@@ -197,7 +197,8 @@ namespace WELBEDOR.GameScreen
         /// <param name="result"></param>
         private void NoSelectStorageEventHandler(IAsyncResult result)
         {
-            int? select = Guide.EndShowMessageBox(result);
+            int? select = null;
+            select = Guide.EndShowMessageBox(result);
             // A null result (the box was dismissed) is treated the same as index 1, "No". Both
             // restore the stored settings and drop the pending save.
             if (!select.HasValue || select == 1)
@@ -635,18 +636,18 @@ namespace WELBEDOR.GameScreen
             Color newColor = Color.White;
             // This is the fraction of the step completed, from 0 to 1. At 25 px of 50 the outgoing
             // and incoming plates are both at alpha 127.
-            float moveRatio = Math.Abs(voicePlateMoveValue) / voicePlateMovePosition.Y;
-            color.A = (byte)(255 * (1 - moveRatio));
-            newColor.A = (byte)(255 * moveRatio);
+            float moveColor = Math.Abs(voicePlateMoveValue) / voicePlateMovePosition.Y;
+            color.A = (byte)(255 * (1 - moveColor));
+            newColor.A = (byte)(255 * moveColor);
 
             // These are the neighbouring indices, wrapping within 0 to 5. They match the index
             // MoveVoicePlate will select at the end of the move.
-            int nextVoiceIndex = voiceIndex + 1;
-            if (nextVoiceIndex >= 6)
-                nextVoiceIndex = 0;
-            int previousVoiceIndex = voiceIndex - 1;
-            if (previousVoiceIndex < 0)
-                previousVoiceIndex = 5;
+            int colorUpIndex = voiceIndex + 1;
+            if (colorUpIndex >= 6)
+                colorUpIndex = 0;
+            int colorDownIndex = voiceIndex - 1;
+            if (colorDownIndex < 0)
+                colorDownIndex = 5;
 
             // Voice i is row i of a vertical strip of 64 px rows, so the source rectangle starts
             // at y = 64 * i.
@@ -663,7 +664,7 @@ namespace WELBEDOR.GameScreen
                 spriteBacth.Draw(voicePlate, new Rectangle((int)voicePlatePosition.X - 130,
                 (int)(voicePlatePosition.Y + voicePlateMoveValue - voicePlateMovePosition.Y),
                 (int)voicePlateSize.X, (int)voicePlateSize.Y),
-                new Rectangle(0, (int)voicePlateSize.Y * nextVoiceIndex,
+                new Rectangle(0, (int)voicePlateSize.Y * colorUpIndex,
                 (int)voicePlateSize.X, (int)voicePlateSize.Y), newColor);
             }
             else if (voicePlateMoveDirection == VoicePlateMoveDirection.Up)
@@ -673,7 +674,7 @@ namespace WELBEDOR.GameScreen
                 spriteBacth.Draw(voicePlate, new Rectangle((int)voicePlatePosition.X - 130,
                 (int)(voicePlatePosition.Y + voicePlateMoveValue + voicePlateMovePosition.Y),
                 (int)voicePlateSize.X, (int)voicePlateSize.Y),
-                new Rectangle(0, (int)voicePlateSize.Y * previousVoiceIndex,
+                new Rectangle(0, (int)voicePlateSize.Y * colorDownIndex,
                 (int)voicePlateSize.X, (int)voicePlateSize.Y), newColor);
             }
 

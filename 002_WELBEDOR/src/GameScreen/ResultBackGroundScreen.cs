@@ -17,8 +17,8 @@ namespace WELBEDOR.GameScreen
 
 		const float maxYPosition = -128.0f;
 		const float maxXPosition = 1408.0f;
-		const int rowCount = 4;
-		const int columnCount = 6;
+		const int maxColumnIndex = 4;
+		const int maxRowIndex = 6;
 
 		public enum TileType
 		{
@@ -60,7 +60,7 @@ namespace WELBEDOR.GameScreen
 		public ResultBackGroundScreen(TileType tileType)
 		{
 
-			position = new Vector2[rowCount, columnCount];
+			position = new Vector2[maxColumnIndex, maxRowIndex];
 
 			this.tileType = tileType;
 		}
@@ -112,9 +112,9 @@ namespace WELBEDOR.GameScreen
 
 		public void Initialize()
 		{
-			for (int i = 0; i < rowCount; i++)
+			for (int i = 0; i < maxColumnIndex; i++)
 			{
-				for (int j = 0; j < columnCount; j++)
+				for (int j = 0; j < maxRowIndex; j++)
 				{
 					position[i, j] = Vector2.Zero;
 					// Tiles start one tile apart, and the first column begins half a tile
@@ -130,9 +130,9 @@ namespace WELBEDOR.GameScreen
 
 		public override void Update(GameTime gameTime)
 		{
-			for (int i = 0; i < rowCount; i++)
+			for (int i = 0; i < maxColumnIndex; i++)
 			{
-				for (int j = 0; j < columnCount; j++)
+				for (int j = 0; j < maxRowIndex; j++)
 				{
 					position[i, j] = position[i, j] + moveDirection;
 					// An exact match is enough because every step is 1 pixel from whole-number
@@ -155,9 +155,9 @@ namespace WELBEDOR.GameScreen
 			SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 			spriteBatch.Begin();
 
-			for (int i = 0; i < rowCount; i++)
+			for (int i = 0; i < maxColumnIndex; i++)
 			{
-				for (int j = 0; j < columnCount; j++)
+				for (int j = 0; j < maxRowIndex; j++)
 				{
 					spriteBatch.Draw(tileImage, position[i, j], tileSourceRect, Color.White, 0.0f, tileOrigin, 1.0f, SpriteEffects.None, 1.0f);
 				}

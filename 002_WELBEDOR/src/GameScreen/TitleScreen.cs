@@ -246,7 +246,9 @@ namespace WELBEDOR.GameScreen
         /// </summary>
         private void NoSelectStorageEventHandler(IAsyncResult result)
         {
-            int? choseMessageBoxButton = Guide.EndShowMessageBox(result);
+            int? choseMessageBoxButton;
+
+            choseMessageBoxButton = Guide.EndShowMessageBox(result);
 
             // A null result means the box was closed with no button, which is handled the same as
             // "No" (button 1): the load is dropped and the player goes back to the title.

@@ -583,7 +583,10 @@ namespace WELBEDOR.GameScreen
         /// <param name="result">ボタン結果</param>
         void NoSelectStorageEventHandler(IAsyncResult result)
         {
-            int? chooseOutput = Guide.EndShowMessageBox(result);
+            int? chooseOutput;
+            chooseOutput = null;
+
+            chooseOutput = Guide.EndShowMessageBox(result);
             // A null result (box dismissed with B) is handled like "No": the save flags are
             // cleared so the player can press decide again and pick a device.
             if (chooseOutput == null || chooseOutput == 1)
