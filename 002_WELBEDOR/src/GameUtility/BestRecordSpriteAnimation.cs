@@ -223,7 +223,7 @@ namespace WELBEDOR.GameUtility
                 newRecordSourceRect.Width / 2, newRecordSourceRect.Height / 2);
 
             //配列の初期化
-            number = new int[maxDigit];
+            number = new int[3];
         }
 
         public override void LoadContent ( ScreenManager screenManager, ContentManager content )
@@ -497,7 +497,7 @@ namespace WELBEDOR.GameUtility
         {
             if ( isActive )
             {
-                //SpriteBlendMode.AlphaBlendを使いSpriteBatchを初期化
+                //SpriteBatchBlendState.AlphaBlendを使いSpriteBatchを初期化
                 SpriteBatch spriteBatch = screenManager.SpriteBatch;
                 spriteBatch.Begin ();
 

@@ -126,7 +126,7 @@ namespace WELBEDOR.GameUtility
                 {
                     // Seat 0 takes the gamertag of the signed-in gamer at
                     // GameInput.GamePlayerIndex.
-                    playerName[i] = Gamer.SignedInGamers[GameInput.GamePlayerIndex].Gamertag;
+                    playerName[i] = ((Gamer)Gamer.SignedInGamers[GameInput.GamePlayerIndex]).Gamertag;
                 }
                 else
                 {

@@ -300,8 +300,9 @@ namespace WELBEDOR.GameUtility
             // Returns only this frame's step, (end - start) / duration * elapsed, and the caller
             // adds it up; for example, a 300 ms run at 16 ms per frame moves 16/300 of the full
             // distance.
-            return (endVec - startVec) / (float)time.TotalMilliseconds
+            Vector4 naviPosition = (endVec - startVec) / (float)time.TotalMilliseconds
                                                     * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            return naviPosition;
         }
 
         // *** 各演出アニメーション *** //

@@ -6,7 +6,7 @@ using WELBEDOR.GameScreen;
 
 namespace WELBEDOR.GameUtility
 {
-    //ハンドルされていないGamer Servicesシグナルを処理
+    //ハンドルされていないGamer Supportシグナルを処理
     class InviteMonitor : GameComponent
     {
         ScreenManager screenManager;

@@ -241,9 +241,9 @@ namespace WELBEDOR.GameUtility
             iconShakeSin = 0;
             iconHeightSin = 0;
             iconFallVelocity = 0;
-            iconAlpha = minAlpha;
+            iconAlpha = 0;
             iconColor = Color.White;
-            stringAlpha = minAlpha;
+            stringAlpha = 0;
             stringColor = Color.White;
 
             // Pushes the reset alpha and offsets into the colors and position now, so no stale
@@ -805,7 +805,7 @@ namespace WELBEDOR.GameUtility
             if (iconAlpha <= minAlpha)
             {
                 iconAlpha = minAlpha;
-                stringAlpha = minAlpha;
+                stringAlpha = 0f;
                 isActiveAnimation = false;
             }
         }

@@ -314,19 +314,19 @@ namespace WELBEDOR.GameUtility
 
 			// The rate is alpha per millisecond: 255 / 250 ms gives about 1.02 per ms, so the fade
 			// takes about 250 ms whatever the frame rate.
-			float fadeInAlphaRate = maxAlpha / (float)fadeInTime.TotalMilliseconds;
+			float lsvInAlpha = maxAlpha / (float)fadeInTime.TotalMilliseconds;
 
-			backImageAlpha += fadeInAlphaRate * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-			cursorImageAlpha += fadeInAlphaRate * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+			backImageAlpha += lsvInAlpha * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+			cursorImageAlpha += lsvInAlpha * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
 
-			if (backImageAlpha >= maxAlpha)
+			if (backImageAlpha >= 255)
 			{
-				backImageAlpha = maxAlpha;
+				backImageAlpha = 255;
 			}
-			if (cursorImageAlpha >= maxAlpha)
+			if (cursorImageAlpha >= 255)
 			{
-				cursorImageAlpha = maxAlpha;
+				cursorImageAlpha = 255;
 			}
 
 			#endregion
@@ -696,9 +696,9 @@ namespace WELBEDOR.GameUtility
 		{
 			// Alpha steps are fixed per frame, not scaled by elapsed time, so they run faster at
 			// higher frame rates.
-			int distance = Math.Abs(number - targetNumber);
+			int cal = Math.Abs(number - targetNumber);
 
-			switch (distance)
+			switch (cal)
 			{
 
 				//目標値の上の階層内のｱﾙﾌｧ値の変化
@@ -989,18 +989,18 @@ namespace WELBEDOR.GameUtility
 			Color c = Color.White;
 			c.A = (byte)alpha;
 
-			Rectangle sourceRect = Rectangle.Empty;
+			Rectangle r_t = Rectangle.Empty;
 			// The texture is a horizontal strip with one full-size frame per digit, so digit n
 			// starts at n × frame width.
-			sourceRect.X = ImageMaxSize.Width * Number;
-			sourceRect.Y = 0;
-			sourceRect.Width = ImageMaxSize.Width;
-			sourceRect.Height = ImageMaxSize.Height;
+			r_t.X = ImageMaxSize.Width * Number;
+			r_t.Y = 0;
+			r_t.Width = ImageMaxSize.Width;
+			r_t.Height = ImageMaxSize.Height;
 
 			spriteBatch.Draw(
 				Texture, 
 				rect, 
-				sourceRect, 
+				r_t, 
 				c,
 				0.0f,
 				Vector2.Zero,

@@ -395,7 +395,7 @@ namespace WELBEDOR.GameUtility
 
                     // Setting the angle back to 0 once it reaches -360 looks the same and keeps
                     // the float from growing without bound.
-                    if (iconState[i].rotateZ <= -maxDegrees)
+                    if (iconState[i].rotateZ <= -360)
                     {
                         iconState[i].rotateZ = 0;
                     }

@@ -266,14 +266,14 @@ namespace WELBEDOR.GameUtility
 
         private void LoadSignInGamer()
         {
-            if (NetworkHelper.IsSignedIn(GameInput.GamePlayerIndex))
+            if (NetworkHelper.IsSignedIn((PlayerIndex)GameInput.GamePlayerIndex))
             {
                 // The name is built once per sign-in; returning here keeps Update from appending
                 // the gamertag again every frame.
                 if (nameStringBuilder.Length != 0)
                     return;
 
-                SignedInGamer gamer = Gamer.SignedInGamers[GameInput.GamePlayerIndex];
+                SignedInGamer gamer = (SignedInGamer)Gamer.SignedInGamers[GameInput.GamePlayerIndex];
 
                 // GetProfile can throw, so a failure leaves gamerProfile as it was and the name
                 // falls back to the gamertag alone.

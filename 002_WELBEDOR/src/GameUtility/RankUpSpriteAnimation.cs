@@ -383,10 +383,12 @@ namespace WELBEDOR.GameUtility
         /// <param name="type">表示する文字の状態</param>
         public void Initialize(RankUpSpriteAnimation.RankUpType type)
         {
+            Vector2 imageOrigin = Vector2.Zero;
             // Rotation and scaling of the banner pivot on the centre of the 256x512 region.
-            // 読み込んだデータから設定する
-            backImageSprite.Origin = new Vector2(backImageSourceRect.Width / 2f,
+            imageOrigin = new Vector2(backImageSourceRect.Width / 2f,
                 backImageSourceRect.Height / 2f);
+            // 読み込んだデータから設定する
+            backImageSprite.Origin = imageOrigin;
 
             backImageSprite.Alpha = 0;
             backImageSprite.Rotate = 0;
@@ -414,11 +416,11 @@ namespace WELBEDOR.GameUtility
             {
                 if (type == RankUpType.Up)
                 {
-                    stringShowCount = normalShowCount;
+                    stringShowCount = 2;
                 }
                 else if (type == RankUpType.Master)
                 {
-                    stringShowCount = masterShowCount;
+                    stringShowCount = 4;
                 }
 
                 stringPosition = new Vector2[stringShowCount];
@@ -440,11 +442,11 @@ namespace WELBEDOR.GameUtility
             {
                 if (type == RankUpType.Up)
                 {
-                    stringShowCount = normalShowCount_en;
+                    stringShowCount = 1;
                 }
                 else if (type == RankUpType.Master)
                 {
-                    stringShowCount = masterShowCount_en;
+                    stringShowCount = 1;
                 }
 
                 stringPosition = new Vector2[stringShowCount];
@@ -464,7 +466,7 @@ namespace WELBEDOR.GameUtility
             for (int i = 0; i < stringShowCount; ++i)
             {
                 // Every tile starts invisible at 5x and shrinks to 1x in ShowString.
-                stringScale[i] = maxScale;
+                stringScale[i] = 5;
                 stringAlpha[i] = 0;
             }
 
@@ -581,7 +583,7 @@ namespace WELBEDOR.GameUtility
 
                 // Two passes are run; the shake tables have exactly two entries, indexed by
                 // shakeCount.
-                if (shakeCount >= maxShakeCount)
+                if (shakeCount >= 2)
                 {
                     scene = AnimationScene.ShowString;
                 }

@@ -44,8 +44,9 @@ namespace WELBEDOR.GameUtility
 			{
 				this.sizeType = sizeType;
 				this.Enable = false;
-				// Each icon shrinks from three times its size.
-				this.Scale = maxScale;
+				// This starts at 3, the same as maxScale, so each icon shrinks from three times
+				// its size.
+				this.Scale = 3;
 				this.Alpha = 0;
 			}
 		}
@@ -158,9 +159,9 @@ namespace WELBEDOR.GameUtility
 					iconState[ iconIndex ].Alpha = 255;
 				}
 				//アイコンの縮小処理
-				float scaleRate = 2.0f / (float)scalingDownTime.TotalMilliseconds;
+				float tmp = 2.0f / (float)scalingDownTime.TotalMilliseconds;
 
-				iconState[ iconIndex ].Scale -= scaleRate * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+				iconState[ iconIndex ].Scale -= tmp * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
 				// Only one icon animates at a time. The next one starts only after this one
 				// reaches normal size, and the sound plays once per icon.
@@ -205,6 +206,7 @@ namespace WELBEDOR.GameUtility
 
 		public override void Draw( GameTime gameTime, WELBEDOR.GameManager.ScreenManager screenManager )
 		{
+			int tmp = 0;
 			SpriteBatch spriteBatch = screenManager.SpriteBatch;
 
 			spriteBatch.Begin();
@@ -222,8 +224,9 @@ namespace WELBEDOR.GameUtility
 				// (1) reads x 128. Reordering SizeState swaps the images.
 				sourceRect.X = this.sourceRect.Width * (int)iconState[ num ].sizeType;
 
+				tmp = width * num;
 				Vector2 position = this.position;
-				position.X = position.X + width * num;
+				position.X = position.X + tmp;
 
 				winMarkSprite.Alpha = iconState[ num ].Alpha;
 				winMarkSprite.Scale = iconState[ num ].Scale;

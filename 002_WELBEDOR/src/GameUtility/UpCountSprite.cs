@@ -194,8 +194,10 @@ namespace WELBEDOR.GameUtility
             billboard.Effect.TextureEnabled = true;
             billboard.Effect.Texture = circleTexture;
 
-            circleBillboard = new Billboard.Data[billboardMaxIndex];
-            for (int i = 0; i < billboardMaxIndex; ++i)
+            // The size 8 matches billboardMaxIndex and the fixed loop bounds used elsewhere in
+            // this class.
+            circleBillboard = new Billboard.Data[8];
+            for (int i = 0; i < 8; ++i)
             {
                 circleBillboard[i] = new Billboard.Data();
             }
@@ -261,7 +263,7 @@ namespace WELBEDOR.GameUtility
         /// </summary>
         public void Reset()
         {
-            for (int i = 0; i < billboardMaxIndex; ++i)
+            for (int i = 0; i < 8; ++i)
             {
                 circleBillboard[i].isShow = false;
                 circleBillboard[i].alpha = billboardMinAlpha;
@@ -354,8 +356,8 @@ namespace WELBEDOR.GameUtility
                 }
                 // The circle grows from 0 toward 2. Only scaleX is tested below, and both axes are
                 // clamped together.
-                circleBillboard[drawNumber - 1].scaleX += CalculateScaleValue(billboardMinScale, billboardMaxScale, circleScalingDownTime, gameTime);
-                circleBillboard[drawNumber - 1].scaleY += CalculateScaleValue(billboardMinScale, billboardMaxScale, circleScalingDownTime, gameTime);
+                circleBillboard[drawNumber - 1].scaleX += CalculateScaleValue(billboardMinScale, 2f, circleScalingDownTime, gameTime);
+                circleBillboard[drawNumber - 1].scaleY += CalculateScaleValue(billboardMinScale, 2f, circleScalingDownTime, gameTime);
                 if (circleBillboard[drawNumber - 1].scaleX >= billboardMaxScale)
                 {
                     circleBillboard[drawNumber - 1].scaleX = billboardMaxScale;
@@ -456,7 +458,7 @@ namespace WELBEDOR.GameUtility
 
             // Circles fade in both outcomes. They stop updating once isActive goes false, so any
             // circle still visible then keeps its state until Reset.
-            for (int i = 0; i < billboardMaxIndex; i++)
+            for (int i = 0; i < 8; i++)
             {
                 if (circleBillboard[i].isShow)
                 {
@@ -464,11 +466,11 @@ namespace WELBEDOR.GameUtility
                     circleBillboard[i].scaleX += scale;
                     circleBillboard[i].scaleY += scale;
                     circleBillboard[i].alpha += CalculateScaleValue(billboardMaxAlpha, billboardMinAlpha, circleRemoveTime, gameTime);
-                    if(circleBillboard[i].alpha <= billboardMinAlpha)
+                    if(circleBillboard[i].alpha <= 0.0f)
                     {
                         circleBillboard[i].scaleX = billboardMinScale;
                         circleBillboard[i].scaleY = billboardMinScale;
-                        circleBillboard[i].alpha = billboardMinAlpha;
+                        circleBillboard[i].alpha = 0.0f;
                         circleBillboard[i].isShow = false;
                     }
                 }
@@ -515,7 +517,7 @@ namespace WELBEDOR.GameUtility
 
                 // Only visible circles rebuild their vertices. Hidden ones keep stale data until
                 // they are shown again.
-                for (int i = 0; i < billboardMaxIndex; i++)
+                for (int i = 0; i < 8; i++)
                 {
                     if (circleBillboard[i].isShow)
                     {
@@ -547,7 +549,7 @@ namespace WELBEDOR.GameUtility
                     billboard.Effect.Begin();
                     billboard.Effect.CurrentTechnique.Passes[0].Begin();
 
-                    for (int i = 0; i < billboardMaxIndex; i++)
+                    for (int i = 0; i < 8; i++)
                     {
                         if (circleBillboard[i].isShow)
                         {

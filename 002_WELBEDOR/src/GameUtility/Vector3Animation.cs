@@ -83,7 +83,7 @@ namespace WELBEDOR.GameUtility
             {
                 timer.Update(gameTime);
                 //常に目的地までのベクトルを計算し、経過時間から位置を取得する
-                Current = From + Vector3.Multiply(To - From,timer.Progressed);
+                Current = From + Vector3.Multiply(To - From,(float)timer.Progressed);
 
                 // At the end Current is set exactly to To so no rounding is left over.
                 if (timer.Progressed >= 1)
