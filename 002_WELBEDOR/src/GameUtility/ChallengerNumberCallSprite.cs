@@ -146,12 +146,12 @@ namespace WELBEDOR.GameUtility
             // Starts at 1 so that 0 still shows as one digit.
             this.nowDigit = 1;
 
-            int divide = 10;
+            int jyuu = 10;
 
             for (int i = 1; i < maxDigit; i++)
             {
-                int tmpNumber = challengerNumber / divide;
-                divide *= 10;
+                int tmpNumber = challengerNumber / jyuu;
+                jyuu *= 10;
 
                 if (tmpNumber == 0)
                 {

@@ -262,15 +262,15 @@ namespace WELBEDOR.GameUtility
 		/// <returns>指定した桁の数字。</returns>
 		private int GetDigitNumber( int number, int digit )
 		{
-			// Picks one decimal digit. For 357 and digit 1, divisor is 10, 357 % 100 = 57, and 57
+			// Picks one decimal digit. For 357 and digit 1, lengemes is 10, 357 % 100 = 57, and 57
 			// / 10 = 5.
-			int divisor = 1;
+			int lengemes = 1;
 			for ( int i=0; i<digit; i++ )
 			{
-				divisor *= 10;
+				lengemes *= 10;
 			}
-			number %= divisor * 10;
-			number /= divisor;
+			number %= lengemes * 10;
+			number /= lengemes;
 
 			return number;
 		}

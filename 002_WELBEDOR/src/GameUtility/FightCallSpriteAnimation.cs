@@ -49,7 +49,7 @@ namespace WELBEDOR.GameUtility
         /// <summary>
         /// 文字を表示するスプライト
         /// </summary>
-        SpriteStatus fightCall;
+        SpriteStatus gameStart;
 
         /// <summary>
         /// 待機の経過時間
@@ -73,8 +73,8 @@ namespace WELBEDOR.GameUtility
         /// <param name="content">コンテンツ</param>
 		public override void LoadContent(ScreenManager screenManager, ContentManager content)
 		{
-            fightCall = new SpriteStatus();
-            fightCall.Texture = content.Load<Texture2D>(LocalizeManager.GetLocalizeAssetName("Game2DTexture\\FightCall", content));
+            gameStart = new SpriteStatus();
+            gameStart.Texture = content.Load<Texture2D>(LocalizeManager.GetLocalizeAssetName("Game2DTexture\\FightCall", content));
 			
 			base.LoadContent(screenManager, content);
 		}
@@ -82,16 +82,16 @@ namespace WELBEDOR.GameUtility
         public override void Initialize()
         {
             // 中央に
-            fightCall.Origin = new Vector2(fightCall.Texture.Width / 2f, fightCall.Texture.Height / 2f);
-            fightCall.Position = drawPosition;
+            gameStart.Origin = new Vector2(gameStart.Texture.Width / 2f, gameStart.Texture.Height / 2f);
+            gameStart.Position = drawPosition;
 
             // 色とスケール値は最初から設定しておく
-            fightCall.Scale = startScale;
-            fightCall.Alpha = 0;
+            gameStart.Scale = startScale;
+            gameStart.Alpha = 0;
 
             // FadeIn状態にして、更新
-            fightCall.AlphaState = AlphaState.FadeIn;
-            fightCall.Update();
+            gameStart.AlphaState = AlphaState.FadeIn;
+            gameStart.Update();
 
             // アニメーションする前に経過時間を消しておく
             idleElapseTime = TimeSpan.Zero;
@@ -106,10 +106,10 @@ namespace WELBEDOR.GameUtility
 
         public override void Dispose()
         {
-            if (fightCall != null)
+            if (gameStart != null)
             {
-                fightCall.Dispose();
-                fightCall = null;
+                gameStart.Dispose();
+                gameStart = null;
             }
 
             base.Dispose();
@@ -133,46 +133,46 @@ namespace WELBEDOR.GameUtility
                 float ms = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
                 // FadeIn状態であれば、文字のスケール値を小さくして、フェードイン状態にしていく
-                if (fightCall.AlphaState == AlphaState.FadeIn)
+                if (gameStart.AlphaState == AlphaState.FadeIn)
                 {
                     // 不透明度の計算 ここから
                     float addAlphaValue = 255f / (float)fadeInTime.TotalMilliseconds;
-                    fightCall.Alpha += addAlphaValue * ms;
-                    if (fightCall.Alpha >= 255)
+                    gameStart.Alpha += addAlphaValue * ms;
+                    if (gameStart.Alpha >= 255)
                     {
-                        fightCall.Alpha = 255;
+                        gameStart.Alpha = 255;
                     }
                     // ここまで
 
                     // スケール値の計算 ここから
                     float addScaleValue = -1.5f / (float)changeScaleTime.TotalMilliseconds;
-                    fightCall.Scale += addScaleValue * ms;
-                    if (fightCall.Scale <= endScale)
+                    gameStart.Scale += addScaleValue * ms;
+                    if (gameStart.Scale <= endScale)
                     {
-                        fightCall.Scale = endScale;
+                        gameStart.Scale = endScale;
 
                         // 文字が最小サイズになったら、Idle状態にして、しばらく
                         // 待機した後、フェードアウトに入る
-                        fightCall.AlphaState = AlphaState.Idle;
+                        gameStart.AlphaState = AlphaState.Idle;
                     }
                     // ここまで
                 }
-                else if (fightCall.AlphaState == AlphaState.Idle)
+                else if (gameStart.AlphaState == AlphaState.Idle)
                 {
                     idleElapseTime += gameTime.ElapsedGameTime;
                     // Holds for 700 ms at full size, then fades out over 400 ms.
                     if (idleElapseTime >= idleTime)
                     {
-                        fightCall.AlphaState = AlphaState.FadeOut;
+                        gameStart.AlphaState = AlphaState.FadeOut;
                     }
                 }
-                else if (fightCall.AlphaState == AlphaState.FadeOut)
+                else if (gameStart.AlphaState == AlphaState.FadeOut)
                 {
                     float addAlphaValue = -255f / (float)fadeOutTime.TotalMilliseconds;
-                    fightCall.Alpha += addAlphaValue * ms;
-                    if (fightCall.Alpha <= 0)
+                    gameStart.Alpha += addAlphaValue * ms;
+                    if (gameStart.Alpha <= 0)
                     {
-                        fightCall.Alpha = 0;
+                        gameStart.Alpha = 0;
 
                         IsFinish = true;
 
@@ -182,7 +182,7 @@ namespace WELBEDOR.GameUtility
                 }
 
                 // 設定した値からスプライトを更新
-                fightCall.Update();
+                gameStart.Update();
             }
 
             base.Update(gameTime);
@@ -194,7 +194,7 @@ namespace WELBEDOR.GameUtility
             {
                 SpriteBatch spriteBatch = screenManager.SpriteBatch;
                 spriteBatch.Begin();
-                fightCall.Draw(spriteBatch);
+                gameStart.Draw(spriteBatch);
                 spriteBatch.End();
 
                 SpriteBatchHelper.Restore(screenManager.GraphicsDevice);

@@ -235,27 +235,27 @@ namespace WELBEDOR.GameUtility
             //表示ケタ数の初期化
             drawDigit = 0;
             //表示したい数の一番上の桁から順に配列に登録する
-            int modulus = 10;
+            int digit = 10;
             // Digits are stored ones first: 125 gives drawNumber {5, 2, 1} and drawDigit 3. Values
             // of 1000 or more keep only their lowest three digits.
-            int divisor = 1;
+            int temp = 1;
             for (int i = 0; i < maxDigit; i++)
             {
                 //int値は型の特徴上、必ず小数点以下は切り捨てされる
-                int digitValue = number;
-                digitValue %= modulus;
-                digitValue /= divisor;
+                int slncresult = number;
+                slncresult %= digit;
+                slncresult /= temp;
 
-                drawNumber[i] = digitValue;
+                drawNumber[i] = slncresult;
                 drawDigit ++;
                 // Stops once no higher digit remains, so 7 yields a single digit and 0 still draws
                 // one 0.
-                if (number / modulus == 0)
+                if (number / digit == 0)
                 {
                     break;
                 }
-                modulus *= 10;
-                divisor *= 10;
+                digit *= 10;
+                temp *= 10;
             }
         }
         

@@ -368,13 +368,13 @@ namespace WELBEDOR.GameUtility
 
             Matrix rotateMatrix = RotateMtx * Matrix.CreateRotationY(MathHelper.ToRadians(rotatePlayerY));
             // Left hand rotation: its own Z tilt, then shake, then fall, then the player's facing.
-            Matrix leftRotateMatrix =
+            Matrix getChipRotateMatrix =
                Matrix.CreateRotationZ(MathHelper.ToRadians(LeftHand.rotateZ)) *
                LeftHand.ShakeRotateMatrix * LeftHand.DeleteRotateMatrix *
                leftDeleteRotateMatrix * RotateMtx *
                Matrix.CreateRotationY(MathHelper.ToRadians(rotatePlayerY));
             // Same chain for the right hand.
-            Matrix rightRotateMatrix =
+            Matrix punchMotionRotateMatrix =
                Matrix.CreateRotationZ(MathHelper.ToRadians(RightHand.rotateZ)) *
                RightHand.ShakeRotateMatrix * RightHand.DeleteRotateMatrix *
                rightDeleteRotateMatrix * RotateMtx *
@@ -386,20 +386,20 @@ namespace WELBEDOR.GameUtility
 
             // Shake and fall offsets are authored in player space and turned to face the same way
             // as the player.
-            Vector3 leftShakePosition = Vector3.Transform(
+            Vector3 shakePosition = Vector3.Transform(
                 LeftHand.ShakePosition, rotateMatrix);
-            Vector3 rightShakePosition = Vector3.Transform(
+            Vector3 punchMotionShakePosition = Vector3.Transform(
                 RightHand.ShakePosition, rotateMatrix);
 
-            Vector3 leftDeletePosition = Vector3.Transform(
+            Vector3 deletePosition = Vector3.Transform(
                 LeftHand.DeletePosition, rotateMatrix);
-            Vector3 rightDeletePosition = Vector3.Transform(
+            Vector3 punchMotionDeletePosition = Vector3.Transform(
                 RightHand.DeletePosition, rotateMatrix);
 
             LeftHand.Position = LeftHand.BasePosition +
-                LeftHand.SidePosition + leftShakePosition + leftDeletePosition;
+                LeftHand.SidePosition + shakePosition + deletePosition;
             RightHand.Position = RightHand.BasePosition +
-                RightHand.SidePosition + rightShakePosition + rightDeletePosition;
+                RightHand.SidePosition + punchMotionShakePosition + punchMotionDeletePosition;
             // CountPosition is set before the height is added, so counting ignores raised or
             // falling hands.
             LeftHand.CountPosition = LeftHand.BasePosition + LeftHand.SidePosition;
@@ -410,9 +410,9 @@ namespace WELBEDOR.GameUtility
             LeftHand.TranslateMatrix = Matrix.CreateTranslation(LeftHand.Position);
             RightHand.TranslateMatrix = Matrix.CreateTranslation(RightHand.Position);
             LeftHand.World =
-                LeftHand.ScaleMatrix * leftRotateMatrix * LeftHand.TranslateMatrix;
+                LeftHand.ScaleMatrix * getChipRotateMatrix * LeftHand.TranslateMatrix;
             RightHand.World =
-                RightHand.ScaleMatrix * rightRotateMatrix * RightHand.TranslateMatrix;
+                RightHand.ScaleMatrix * punchMotionRotateMatrix * RightHand.TranslateMatrix;
         }
     }
 }

@@ -194,9 +194,9 @@ namespace WELBEDOR.GameUtility
         {
             // Pixels per millisecond: 30 / 500 = 0.06, so the slide ends at the same moment as the
             // fade-in.
-            float slideSpeed = setPositionY / (float) fadeInTime.TotalMilliseconds;
+            float time = setPositionY / (float) fadeInTime.TotalMilliseconds;
 
-            movePositionY -= slideSpeed * (float) gameTime.ElapsedGameTime.TotalMilliseconds;
+            movePositionY -= time * (float) gameTime.ElapsedGameTime.TotalMilliseconds;
 
             // Clamped because a long frame would overshoot past the resting position.
             if( movePositionY < 0 )

@@ -37,7 +37,7 @@ namespace WELBEDOR.GameUtility
         /// <summary>
         /// 「技あり」「一本」　縮小時間
         /// </summary>
-        readonly TimeSpan scaleDownTime = TimeSpan.FromMilliseconds(170);
+        readonly TimeSpan scaleUpTime = TimeSpan.FromMilliseconds(170);
 
         /// <summary>
         /// 「技あり」「一本」最大拡大率
@@ -137,7 +137,7 @@ namespace WELBEDOR.GameUtility
 
             // Scale falls 1/170 per millisecond, so 2 reaches 1 in 170 ms. Alpha is already full
             // well before then.
-            float scaleIncrement = (maxScale - normalScale) / (float)scaleDownTime.TotalMilliseconds;
+            float scaleIncrement = (maxScale - normalScale) / (float)scaleUpTime.TotalMilliseconds;
             successSprite.Scale -= scaleIncrement * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
             // The sound plays once, on the frame scale drops below 1, because the state then
             // leaves FadeIn.
