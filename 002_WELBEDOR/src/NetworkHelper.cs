@@ -277,7 +277,7 @@ namespace WELBEDOR
             if (Gamer.SignedInGamers[index] == null) { return false; }
             // A gamer that has signed out can still be referenced but is disposed, so it counts as
             // not signed in.
-            if (Gamer.SignedInGamers[index].IsDisposed) { return false; }
+            if (((Gamer)Gamer.SignedInGamers[index]).IsDisposed) { return false; }
 
             return true;
         }

@@ -112,7 +112,8 @@ namespace WELBEDOR
             // Maps a trigger value in 0 to 1 to a finger count by truncating tenths, e.g. 0.37
             // gives 3 and 1.0 gives 10; the result is only valid where FingerStatus defines that
             // value.
-            return (FingerStatus)(int)( triggerValue * 10.0f );
+            FingerStatus finger = (FingerStatus)(int)( triggerValue * 10.0f );
+            return finger;
         }
 
         /// <summary>

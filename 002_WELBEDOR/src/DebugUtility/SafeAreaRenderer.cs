@@ -67,6 +67,7 @@ namespace WELBEDOR.DebugUtility
 
                 //左右
                 double leftAndRightWidth = clientArea.Width * (maxSafeAreaRatio - minSafeAreaRatio) * 0.5f;
+                double leftAndRightHeight = clientArea.Height * maxSafeAreaRatio;
 
                 //左
                 rectLeft.X = clientArea.X + padingX;

@@ -356,11 +356,11 @@ namespace WELBEDOR.GameManager
                         
                         // The format is chosen by exact file size: 110 is VERNULL and 112 is
                         // VER100. Any other size is read as nothing, not as an error.
-                        if ((int)VERSION.VERNULL == length)
+                        if (110 == length)
                         {
                             LoadDataNotVer(reader);
                         }
-                        else if ((int)VERSION.VER100 == length)
+                        else if (112 == length)
                         {
                             LoadDataVer100(reader);
                         }
@@ -451,7 +451,7 @@ namespace WELBEDOR.GameManager
                     // A copy is taken here, so the caller may change its arrays afterwards; medal
                     // and isEnableAmenity must each have at least maxMedalNumber elements.
                     storeData = new StoreData(
-                        100,
+                        (byte)100,
                         rank, totalPoint,
                         totalGameCount,
                         totalWinCount,
