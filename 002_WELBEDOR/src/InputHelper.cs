@@ -384,11 +384,11 @@ namespace WELBEDOR
                 return false;
             }
 
-            var oldDPad = oldPadState[playerNumber].DPad;
-            var currentDPad = currentPadState[playerNumber].DPad;
+            var oldTrigger = oldPadState[playerNumber].DPad;
+            var currentTrigger = currentPadState[playerNumber].DPad;
 
-            if (oldDPad.Up == ButtonState.Released
-                && currentDPad.Up == ButtonState.Pressed)
+            if (oldTrigger.Up == ButtonState.Released
+                && currentTrigger.Up == ButtonState.Pressed)
                 result = true;
 
             return result;
@@ -403,11 +403,11 @@ namespace WELBEDOR
                 return false;
             }
 
-            var oldDPad = oldPadState[playerNumber].DPad;
-            var currentDPad = currentPadState[playerNumber].DPad;
+            var oldTrigger = oldPadState[playerNumber].DPad;
+            var currentTrigger = currentPadState[playerNumber].DPad;
 
-            if (oldDPad.Down == ButtonState.Released
-                && currentDPad.Down == ButtonState.Pressed)
+            if (oldTrigger.Down == ButtonState.Released
+                && currentTrigger.Down == ButtonState.Pressed)
                 result = true;
 
             return result;
@@ -422,11 +422,11 @@ namespace WELBEDOR
                 return false;
             }
 
-            var oldDPad = oldPadState[playerNumber].DPad;
-            var currentDPad = currentPadState[playerNumber].DPad;
+            var oldTrigger = oldPadState[playerNumber].DPad;
+            var currentTrigger = currentPadState[playerNumber].DPad;
 
-            if (oldDPad.Left == ButtonState.Released
-                && currentDPad.Left == ButtonState.Pressed)
+            if (oldTrigger.Left == ButtonState.Released
+                && currentTrigger.Left == ButtonState.Pressed)
                 result = true;
 
             return result;
@@ -441,11 +441,11 @@ namespace WELBEDOR
                 return false;
             }
 
-            var oldDPad = oldPadState[playerNumber].DPad;
-            var currentDPad = currentPadState[playerNumber].DPad;
+            var oldTrigger = oldPadState[playerNumber].DPad;
+            var currentTrigger = currentPadState[playerNumber].DPad;
 
-            if (oldDPad.Right == ButtonState.Released
-                && currentDPad.Right == ButtonState.Pressed)
+            if (oldTrigger.Right == ButtonState.Released
+                && currentTrigger.Right == ButtonState.Pressed)
                 result = true;
 
             return result;

@@ -18,7 +18,7 @@ namespace SkinningModel
         private SkinData skinningData;
         private object tag;
         StandardModelPartCollection modelParts;
-        Vector4[] vec = new Vector4[4 * BoneMax];
+        Vector4[] vec = new Vector4[4 * 16];
 
         /// <summary>
         /// テイク名一覧
@@ -109,11 +109,11 @@ namespace SkinningModel
 
             // An asset with no takes throws here, since TakeNames[0] does not exist; a tag that is
             // not SkinData leaves skinningData null and fails on its first use above.
-            AnimationTake firstTake = skinningData.AnimationTakes[TakeNames[0]];
+            AnimationTake tx = skinningData.AnimationTakes[TakeNames[0]];
             // The first take in dictionary key order is started looping with weight 0, and the
             // zero-time update below computes transforms so bone queries and skinning data are
             // valid before the first Update call.
-            animationController.StartTake(firstTake, true, 0);
+            animationController.StartTake(tx, true, 0);
 
             animationController.Update(TimeSpan.Zero, false);
         }

@@ -304,11 +304,11 @@ namespace SkinningModel
             this.ambientColorParameter = Parameters["AmbientColor"];
             // "light" must be an array of at least four structs. Fewer elements throws here,
             // before any later handle is fetched.
-            EffectParameter lightArrayParameter = Parameters["light"];
-            this.light1Parameter = new LightParameter(lightArrayParameter.Elements[0].StructureMembers);
-            this.light2Parameter = new LightParameter(lightArrayParameter.Elements[1].StructureMembers);
-            this.light3Parameter = new LightParameter(lightArrayParameter.Elements[2].StructureMembers);
-            this.light4Parameter = new LightParameter(lightArrayParameter.Elements[3].StructureMembers);
+            EffectParameter pointLightType = Parameters["light"];
+            this.light1Parameter = new LightParameter(pointLightType.Elements[0].StructureMembers);
+            this.light2Parameter = new LightParameter(pointLightType.Elements[1].StructureMembers);
+            this.light3Parameter = new LightParameter(pointLightType.Elements[2].StructureMembers);
+            this.light4Parameter = new LightParameter(pointLightType.Elements[3].StructureMembers);
             // The diffuse texture is the shader parameter named "Texture".
             this.diffuseTextureParameter = Parameters["Texture"];
             this.specularTextureParameter = Parameters["SpecularTexture"];

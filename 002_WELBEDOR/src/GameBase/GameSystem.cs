@@ -1013,10 +1013,10 @@ namespace WELBEDOR.GameBase
         /// <param name="gameTime"></param>
         private void RotationPointLights(GameTime gameTime)
         {
-            double lightTurnMilliseconds = 4000;
+            double t = 4000;
             // One full turn of the point lights takes 4000 ms. At about 16.7 ms a frame that is
             // 1.5 degrees. Positions are rotated in place, so errors build up over time.
-            float rotation = (float)(gameTime.ElapsedGameTime.TotalMilliseconds / lightTurnMilliseconds) * 360f;
+            float rotation = (float)(gameTime.ElapsedGameTime.TotalMilliseconds / t) * 360f;
 
             Light1.Position = Vector3.Transform(Light1.Position, Matrix.CreateRotationY(MathHelper.ToRadians(rotation)));
             Light2.Position = Vector3.Transform(Light2.Position, Matrix.CreateRotationY(MathHelper.ToRadians(rotation)));
@@ -1216,7 +1216,7 @@ namespace WELBEDOR.GameBase
 
         #region ハンドの動き
 
-        private TimeSpan GetShakeTime(PlayerStatus.HandMotionType shakeType)
+        private TimeSpan SetShakeTime(PlayerStatus.HandMotionType shakeType)
         {
             TimeSpan shakeTime = TimeSpan.Zero;
 
@@ -1273,9 +1273,9 @@ namespace WELBEDOR.GameBase
             {
                 if (playerStatus[i].Enable)
                 {
-                    // A motion type missing from GetShakeTime gets a zero time, so the float step
+                    // A motion type missing from SetShakeTime gets a zero time, so the float step
                     // below becomes infinite and the angle resets to 0 every frame.
-                    var time = GetShakeTime(playerStatus[i].handMotionType);
+                    var time = SetShakeTime(playerStatus[i].handMotionType);
 
                     // ElapsedGameTime.Milliseconds is used here, so the step is whole
                     // milliseconds. For Normal (1300 ms), a 16 ms frame adds 360 / 1300 * 16 ≈
@@ -2499,6 +2499,7 @@ namespace WELBEDOR.GameBase
 
         private void DrawHandModelDepth(GraphicsDevice graphicsDevice, SkinModel model, HandDepthDrawParameter[] parameter, ref Matrix lightViewProjection)
         {
+            int type = 0;
             foreach (SkinModelPart entry in model.ModelParts)
             {
                 entry.Effect.CurrentTechnique = entry.Effect.DepthTechnique;
@@ -2524,6 +2525,7 @@ namespace WELBEDOR.GameBase
                 }
                 entry.Effect.CurrentTechnique.Passes[0].End();
                 entry.Effect.End();
+                type++;
             }
             graphicsDevice.VertexTextures[0] = null;
         }
