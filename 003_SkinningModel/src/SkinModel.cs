@@ -1,277 +1,128 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace SkinningModel
 {
     /// <summary>
-    /// スキニングモデルクラス
+    /// One drawable piece of a skinned model, read from compiled content.
     /// </summary>
-    public class SkinModel : IDisposable
+    public sealed class SkinModelPart
     {
-        private const int BoneMax = 16;
-        private GraphicsDevice graphicsDevice;
-        AnimationController animationController;
-        private List<string> takeNames;
-        private SkinData skinningData;
-        private object tag;
-        StandardModelPartCollection modelParts;
-        Vector4[] vec = new Vector4[4 * 16];
-
-        /// <summary>
-        /// テイク名一覧
-        /// </summary>
-        public List<string> TakeNames
+        // Number of vertices or indices inside the buffer.
+        private Int32 vertexCount;
+        private Int32 indexCount;
+        // Amount of bytes for each vertex.
+        private Int32 vertexStride;
+        // Data structure for a vertex.
+        private VertexDeclaration vertexDeclaration;
+        // Vertex and index buffers.
+        private VertexBuffer vertexBuffer;
+        private IndexBuffer indexBuffer;
+        // Effect chain.
+        private SkinModelEffect effect;
+        public Int32 VertexCount
         {
-            get { return takeNames; }
+            get { return this.vertexCount; }
         }
-
-        /// <summary>
-        /// ボーン名一覧
-        /// </summary>
-        public IList<string> BoneNames
+        public Int32 IndexCount
         {
-            get { return skinningData.BoneNames; }
+            get { return this.indexCount; }
         }
-
-        /// <summary>
-        /// ループを行うかどうか
-        /// </summary>
-        public bool IsLoop { set; get; }
-
-        /// <summary>
-        /// アニメーション更新を行わない
-        /// </summary>
-        public bool Pause { set; get; }
-
-        /// <summary>
-        /// アニメーション一覧
-        /// </summary>
-        public IDictionary<string, AnimationTake> Takes
+        public Int32 VertexStride
         {
-            get { return skinningData.AnimationTakes; }
+            get { return this.vertexStride; }
         }
-
-        /// <summary>
-        /// モデルパーツ一覧
-        /// </summary>
-        public StandardModelPartCollection ModelParts
+        public VertexDeclaration VertexDeclaration
         {
-            get { return modelParts; }
+            get { return this.vertexDeclaration; }
         }
-
-        /// <summary>
-        /// タグプロパティ
-        /// </summary>
-        public object Tag { set; get; }
-
-        /// <summary>
-        /// SkinModelコンストラクタ
-        /// </summary>
-        /// <param name="input"></param>
-        internal SkinModel(ContentReader input)
+        public VertexBuffer VertexBuffer
         {
-            if (input == null)
+            get { return this.vertexBuffer; }
+        }
+        public IndexBuffer IndexBuffer
+        {
+            get { return this.indexBuffer; }
+        }
+        public SkinModelEffect Effect
+        {
+            get { return this.effect; }
+        }
+        /// <summary>
+        /// The fields are read in the order the content writer wrote them. Reordering any read
+        /// shifts every read after it.
+        /// </summary>
+        internal SkinModelPart(GraphicsDevice graphicsDevice, ContentReader input)
+        {
+            this.vertexCount = input.ReadInt32();
+            this.indexCount = input.ReadInt32();
+            this.vertexStride = input.ReadInt32();
+            this.vertexDeclaration = input.ReadObject<VertexDeclaration>();
+            this.vertexBuffer = input.ReadObject<VertexBuffer>();
+            this.indexBuffer = input.ReadObject<IndexBuffer>();
+            // The effect is a shared resource, so this callback can run after the constructor
+            // returns, and Effect stays null until it does. Each part wraps the shared effect in
+            // its own SkinModelEffect.
+            input.ReadSharedResource<Effect>(delegate(Effect value)
             {
-                throw new ArgumentNullException("input", "input is null.");
-            }
-
-            // Only the concrete GraphicsDeviceManager is accepted; another IGraphicsDeviceManager
-            // implementation is rejected the same as a missing service.
-            GraphicsDeviceManager graphicsDeviceManager = input.ContentManager.ServiceProvider.GetService(typeof(IGraphicsDeviceManager)) as GraphicsDeviceManager;
-            if (graphicsDeviceManager == null)
-            {
-                throw new InvalidOperationException("Not Found IGraphicsDeviceManager.");
-            }
-
-            // モデルパーツ取得
-            int modelPartCount = input.ReadInt32();
-            // Parts are read in order from the stream before the tag object, so this order must
-            // match how the content was written.
-            SkinModelPart[] modelParts = new SkinModelPart[modelPartCount];
-            for (int i = 0; i < modelPartCount; i++)
-            {
-                modelParts[i] = new SkinModelPart(graphicsDeviceManager.GraphicsDevice, input);
-            }
-            this.modelParts = new StandardModelPartCollection(modelParts);
-
-            // タグ取得
-            this.tag = input.ReadObject<object>();
-
-            // スキンデータ取得
-            skinningData = tag as SkinData;
-            this.graphicsDevice = graphicsDeviceManager.GraphicsDevice;
-            animationController = new AnimationController(skinningData);
-
-            takeNames = CreateTakeNamesList();
-
-            // An asset with no takes throws here, since TakeNames[0] does not exist; a tag that is
-            // not SkinData leaves skinningData null and fails on its first use above.
-            AnimationTake tx = skinningData.AnimationTakes[TakeNames[0]];
-            // The first take in dictionary key order is started looping with weight 0, and the
-            // zero-time update below computes transforms so bone queries and skinning data are
-            // valid before the first Update call.
-            animationController.StartTake(tx, true, 0);
-
-            animationController.Update(TimeSpan.Zero, false);
+                this.effect = new SkinModelEffect(graphicsDevice, value);
+            });
         }
-
-        /// <summary>
-        /// テイク名リスト作成
-        /// </summary>
-        /// <returns></returns>
-        private List<string> CreateTakeNamesList()
+    }
+    /// <summary>
+    /// Read-only list of parts. The public struct enumerator lets foreach on this type walk the
+    /// parts without allocating.
+    /// </summary>
+    public sealed class StandardModelPartCollection : ReadOnlyCollection<SkinModelPart>
+    {
+        private SkinModelPart[] partsArray;
+        public StandardModelPartCollection(SkinModelPart[] list)
+            : base(list)
         {
-            List<string> takeNames = new List<string>();
-            foreach (var take in skinningData.AnimationTakes.Keys)
-            {
-                takeNames.Add(take);
-            }
-            return takeNames;
+            // The same array the base collection wraps, kept so the enumerator can index it
+            // directly.
+            this.partsArray = list;
         }
-
-        /// <summary>
-        /// Dispose
-        /// </summary>
-        public void Dispose()
+        public StandardModelPartCollection.Enumerator GetEnumerator()
         {
-            Dispose(true);
-            GC.SuppressFinalize(this);
+            return new StandardModelPartCollection.Enumerator(this.partsArray);
         }
-
-        private void Dispose(bool disposing)
+        public struct Enumerator : IEnumerator<SkinModelPart>, IDisposable, System.Collections.IEnumerator
         {
-            if (disposing)
+            private SkinModelPart[] parts;
+            private Int32 index;
+            internal Enumerator(SkinModelPart[] list)
             {
-                if (boneTexture != null)
-                {
-                    boneTexture.Dispose();
-                    boneTexture = null;
-                }
+                this.parts = list;
+                // Starts before the first element, so MoveNext must be called before Current.
+                this.index = -1;
             }
-        }
-
-        /// <summary>
-        /// 更新処理
-        /// </summary>
-        /// <param name="time"></param>
-        /// <param name="relativeToCurrentTime"></param>
-        public void Update(TimeSpan time, bool relativeToCurrentTime)
-        {
-            // While paused the controller receives no time, so the pose stays frozen rather than
-            // catching up on resume.
-            if (!Pause)
+            public SkinModelPart Current
             {
-                animationController.Update(time, relativeToCurrentTime);
+                // Throws while the index is -1 or past the last part.
+                get { return this.parts[this.index]; }
             }
-        }
-
-        /// <summary>
-        /// 描画処理
-        /// </summary>
-        public void Draw()
-        {
-            foreach (SkinModelPart part in modelParts)
+            public void Dispose()
             {
-                part.Effect.Begin();
-                // Only the first pass of the current technique is applied; effects with more
-                // passes draw incompletely.
-                part.Effect.CurrentTechnique.Passes[0].Begin();
-                graphicsDevice.VertexDeclaration = part.VertexDeclaration;
-                graphicsDevice.Vertices[0].SetSource(part.VertexBuffer, 0, part.VertexStride);
-                graphicsDevice.Indices = part.IndexBuffer;
-                // Indices are read as a triangle list, so IndexCount is expected to be a multiple
-                // of three; any remainder is dropped.
-                graphicsDevice.DrawIndexedPrimitives(
-                    PrimitiveType.TriangleList,
-                    0,
-                    0,
-                    part.VertexCount,
-                    0,
-                    part.IndexCount / 3);
-                part.Effect.CurrentTechnique.Passes[0].End();
-                part.Effect.End();
             }
-            // Clears vertex texture slot 0 after all parts are drawn so the texture bound there is
-            // no longer held by the device.
-            graphicsDevice.VertexTextures[0] = null;
-        }
-
-        /// <summary>
-        /// テイク開始
-        /// </summary>
-        /// <param name="takeName"></param>
-        /// <param name="loop"></param>
-        /// <param name="weight"></param>
-        public void StartTake(string takeName, bool loop, float weight)
-        {
-            // Starting a take always clears Pause so the new take advances on the next Update.
-            Pause = false;
-            // Throws KeyNotFoundException when takeName is not a key of AnimationTakes.
-            animationController.StartTake(skinningData.AnimationTakes[takeName], loop, weight);
-        }
-
-
-        /// <summary>
-        /// 指定されたボーンの変換行列を取得する
-        /// </summary>
-        /// <param name="boneName">ボーン名</param>
-        /// <returns>変換行列</returns>
-        public Matrix GetBoneMatrix(string boneName)
-        {
-            if (boneName == null)
+            public Boolean MoveNext()
             {
-                throw new ArgumentNullException("boneName", "ボーン名がnullです");
+                // The pre-increment moves the first call to element 0.
+                return ++this.index < this.parts.Length;
             }
-
-            // ボーン名を検索する
-            int boneIndex = skinningData.BoneNames.IndexOf(boneName);
-            if (boneIndex == -1)
+            public void Reset()
             {
-                throw new InvalidOperationException("ボーンが見つかりませんでした");
+                this.index = -1;
             }
-
-            // Returns the bone's world transform from the last controller update, not the skinning
-            // matrix.
-            return animationController.WorldTransforms[boneIndex];
-        }
-
-        FlipTexture2D boneTexture;
-        /// <summary>
-        /// リニアスキニング行列をVector4形式で取得する
-        /// </summary>
-        /// <returns></returns>
-        public Vector4[] GetSkinTransformsAsVector4()
-        {
-            // Each matrix becomes four consecutive Vector4 rows, so bone i occupies vec[4i] to
-            // vec[4i+3]; bone 2 fills vec[8] to vec[11]. The buffer holds 64 vectors, so more than
-            // 16 skin transforms overflow it.
-            Matrix[] mat = animationController.SkinTransforms;
-            for (int i = 0; i < mat.GetLength(0); ++i)
+            Object System.Collections.IEnumerator.Current
             {
-                vec[i * 4].X = mat[i].M11;
-                vec[i * 4].Y = mat[i].M12;
-                vec[i * 4].Z = mat[i].M13;
-                vec[i * 4].W = mat[i].M14;
-                vec[i * 4 + 1].X = mat[i].M21;
-                vec[i * 4 + 1].Y = mat[i].M22;
-                vec[i * 4 + 1].Z = mat[i].M23;
-                vec[i * 4 + 1].W = mat[i].M24;
-                vec[i * 4 + 2].X = mat[i].M31;
-                vec[i * 4 + 2].Y = mat[i].M32;
-                vec[i * 4 + 2].Z = mat[i].M33;
-                vec[i * 4 + 2].W = mat[i].M34;
-                vec[i * 4 + 3].X = mat[i].M41;
-                vec[i * 4 + 3].Y = mat[i].M42;
-                vec[i * 4 + 3].Z = mat[i].M43;
-                vec[i * 4 + 3].W = mat[i].M44;
+                get { return this.Current; }
             }
-            // The same array is returned on every call and overwritten by the next one, so callers
-            // must copy it if they keep it. Entries beyond the bone count keep stale or zero
-            // values.
-            return vec;
         }
     }
 }
