@@ -535,12 +535,11 @@ namespace WELBEDOR.GameScreen
             basePosition += distance * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             timeCounter += gameTime.ElapsedGameTime;
-            // At the end the position is not snapped, so basePosition can overshoot by up to a
-            // frame's worth of movement. prevModeType is only caught up here, which keeps the
-            // per-frame distance constant for the whole move.
+            // At the end the position snaps to the new mode's offset. prevModeType is only caught
+            // up here, which keeps the per-frame distance constant for the whole move.
             if (timeCounter >= moveTime)
             {
-                distance = modeImagePositions[(int)modeType];
+                basePosition = modeImagePositions[(int)modeType];
 
                 prevModeType = modeType;
 

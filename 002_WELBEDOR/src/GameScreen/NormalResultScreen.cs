@@ -192,9 +192,9 @@ namespace WELBEDOR.GameScreen
 
 			if (isRankUp)
 			{
-				// When the next rank is 10 the rank-up plays as Master; any lower next rank plays
-				// the ordinary rank-up.
-				if ((int)(Profile.Rank + 1) == 10)
+				// When the next rank is Master the rank-up plays as Master; any other next rank
+				// plays the ordinary rank-up.
+				if ((byte)Profile.Rank + 1 == (byte)GameRule.Rank.Master)
 				{
 					rankUpSprite.Initialize(RankUpSpriteAnimation.RankUpType.Master);
 				}

@@ -194,9 +194,9 @@ namespace WELBEDOR.GameScreen
 
             if (isRankUp)
             {
-                // Reaching rank index 10 from the current rank selects the Master animation. This
+                // Reaching Master from the current rank selects the Master animation. This
                 // reads Profile.Rank before UpdateRecord calls UpdateRank.
-                if ((int)Profile.Rank + 1 == 10)
+                if ((byte)Profile.Rank + 1 == (byte)GameRule.Rank.Master)
                 {
                     rankUpSprite.Initialize(RankUpSpriteAnimation.RankUpType.Master);
                 }

@@ -141,10 +141,9 @@ namespace WELBEDOR.GameUtility
                 iconState.Add( new IconState() );
             }
 
-            // Centre the row on the given position using the full list count. With 3 icons X moves
-            // left 75, then 25 more because the count is odd (100 in total). With 2 icons it moves
-            // left 50.
-            this.position.X -= (iconState.Count / 2f) * width;
+            // Centre the row on the given position: with 3 icons X moves left 50, then 25 more
+            // because the count is odd (75 in total). With 2 icons it moves left 50.
+            this.position.X -= (iconState.Count / 2) * width;
             if( (iconState.Count % 2f) > 0 )
             {
                 this.position.X -= width / 2f;

@@ -133,10 +133,8 @@ namespace WELBEDOR.GameUtility
 
         private void UpdatePopup(GameTime gameTime)
         {
-            // The step is a fixed 255/85 ≈ 3 per call, not scaled by elapsed time, so the fade
-            // takes about 85 frames rather than 85 ms.
             float addInAlpha = (float)(255.0f / fadeInTime.TotalMilliseconds);
-            winCountSprite.Alpha += addInAlpha;
+            winCountSprite.Alpha += addInAlpha * (float)gameTime.ElapsedGameTime.TotalMilliseconds;
             numberStatus.Alpha = winCountSprite.Alpha;
             if (winCountSprite.Alpha >= 255.0f)
             {
