@@ -252,5 +252,19 @@ namespace WELBEDOR.Tests
                 Assert.NotNull(play.Game.Find<BackGroundScreenB>());
             }
         }
+
+        [Fact]
+        public void ShadowMapEndGivesBackTheViewportItFound()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                GraphicsDevice device = game.Game.GraphicsDevice;
+                Viewport part = new Viewport { X = 640, Width = 640, Height = 720, MaxDepth = 1 };
+                device.Viewport = part;
+                ShadowMap.Begin(device, Color.White);
+                ShadowMap.End(device);
+                Assert.Equal(part, device.Viewport);
+            }
+        }
     }
 }

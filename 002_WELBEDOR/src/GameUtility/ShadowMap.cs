@@ -102,18 +102,17 @@ namespace WELBEDOR.GameUtility
         }
 
         /// <summary>
-        /// Must follow Begin: restores the viewport, then the back buffer, then the saved depth
-        /// buffer.
+        /// Must follow Begin: restores the back buffer, then the saved depth buffer, then the
+        /// viewport.
         /// </summary>
         public static void End(GraphicsDevice graphicsDevice)
         {
-            // The viewport is set before the target is unset, and the depth buffer is restored
-            // after it.
-            graphicsDevice.Viewport = savedViewport;
-
             // レンダーターゲットを外す
             graphicsDevice.SetRenderTarget(0, null);
             graphicsDevice.DepthStencilBuffer = savedDepthBuffer;
+
+            // The viewport is set after the target is unset, which resets it to the back buffer.
+            graphicsDevice.Viewport = savedViewport;
         }
     }
 }

@@ -103,6 +103,7 @@ namespace WELBEDOR.GameUtility
 
 			winMarkSprite.AlphaState = AlphaState.FadeIn;
 
+			iconState.Clear();
 			SetIconState( drawCount );
 
 			//半分を引く
